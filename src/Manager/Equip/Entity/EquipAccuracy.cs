@@ -1,0 +1,29 @@
+using App.Scripts.Custom.Callbacks;
+using App.Scripts.Custom.Manager.Equip;
+using App.Scripts.Custom.Manager.Statistic;
+using App.Scripts.Custom.Utility;
+using App.Scripts.Network.Common;
+using App.Scripts.Utility;
+
+namespace App.Scripts.Custom.Manager.Equip.Entity {
+    public class EquipAccuracy : BaseEquipEntity {
+        public override EquipEnum EquipEnum => EquipEnum.Accuracy;
+
+        /// <summary>
+        /// Adds the item value as a flat Accuracy modifier, tagged with GameRoot.Stat as source;
+        /// RemoveEquip removes by that same source.
+        /// </summary>
+        public override void AddEquip() {
+            GameRoot.Stat.AddModFlat(
+                EquipStat.Accuracy,
+                this.Data.GetValue(),
+                GameRoot.Stat);
+        }
+
+        public override void RemoveEquip() {
+            GameRoot.Stat.RemoveMod(
+                EquipStat.Accuracy,
+                GameRoot.Stat);
+        }
+    }
+}

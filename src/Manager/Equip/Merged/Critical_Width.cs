@@ -1,0 +1,52 @@
+using App.Scripts.Custom.Callbacks;
+using App.Scripts.Custom.Manager.Ball;
+using App.Scripts.Custom.Manager.Board;
+using UnityEngine;
+
+namespace App.Scripts.Custom.Manager.Equip.Merged
+{
+    /// <summary>
+    /// Merged ability: a ball popped from the board gets +1 flat critical until it next hits the
+    /// board.
+    /// </summary>
+    public class Critical_Width : OnBoardPopBall
+    {
+        public override void Call(BaseBallEntity ball)
+        {
+            base.Call(ball);
+            ball.AddModFlat(EquipStat.Critical, 1f, ball);
+            var critical_WidthCancel = ACallback.Acquire<Critical_WidthCancel>();
+            critical_WidthCancel.Ball = ball;
+            ball.AddCallback(critical_WidthCancel);
+        }
+    }
+
+    public class Critical_WidthCancel : OnBallHitBoard
+    {
+        public BaseBallEntity Ball;
+        
+        private bool hasTriggered;
+        public override void Call(BaseBoardEntity boardEntity, BaseBallEntity ball)
+        {
+            Ball.RemoveMod(EquipStat.Critical, ball);
+            hasTriggered = true;
+            Ball.RemoveCallback(this);
+        }
+
+        /// <summary>
+        /// If cleared before the board hit, the modifier is removed here so it never stays on.
+        /// </summary>
+        public override void Clear()
+        {
+            if (hasTriggered)
+            {
+                hasTriggered = false;
+            }
+            else
+            {
+                Ball.RemoveMod(EquipStat.Critical, Ball);
+            }
+            Ball = null;
+        }
+    }
+}
