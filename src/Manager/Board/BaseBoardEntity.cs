@@ -15,6 +15,11 @@ using UnityEngine;
 
 namespace App.Scripts.Custom.Manager.Board
 {
+    /// <summary>
+    /// Supplies both the ball and the board it struck.
+    /// </summary>
+    public delegate void OnHitBoard(BaseBallEntity ball, BaseBoardEntity boardEntity);
+
     public class BaseBoardEntity : BaseEntity
     {
         /// <summary>

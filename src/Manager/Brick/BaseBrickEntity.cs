@@ -22,6 +22,11 @@ using UnityEngine;
 namespace App.Scripts.Custom.Manager.Brick
 {
     /// <summary>
+    /// Hands over the brick being hidden so handlers know which one.
+    /// </summary>
+    public delegate void OnBrickHide(BaseBrickEntity brick);
+
+    /// <summary>
     /// A brick that tracks health, applies ball damage, runs per-type damage callbacks and cleans
     /// up its pooled health label when hidden.
     /// </summary>

@@ -225,7 +225,7 @@ namespace App.Scripts.Custom.Manager.Brick
 			var mode = GameManager.Mode;
 			switch (mode)
 			{
-				case GameMode.Level:
+				case GameMode.LevelMode:
 					Timing.RunCoroutine(OnLevelModeAllClear());
 					break;
 			}

@@ -64,7 +64,7 @@ namespace App.Scripts.Custom.Manager.Equip
             data.Speed = 1.5f;
 
             //延时0-0.5秒移动
-            yield return Timing.WaitForSeconds((float)Utility.Random.GetRandomDouble() * 0.5f);
+            yield return Timing.WaitForSeconds((float)GameFramework.Utility.Random.GetRandomDouble() * 0.5f);
             GameRoot.Entity.ShowEquip(data);
         }
 
@@ -77,7 +77,7 @@ namespace App.Scripts.Custom.Manager.Equip
         /// <summary>
         /// GetRandom's upper bound is passed as Length, so every index 0 to Length-1 can be picked.
         /// </summary>
-        public EquipStat GetRandomEquip() => EquipStats[Utility.Random.GetRandom(0, EquipStats.Length)];
+        public EquipStat GetRandomEquip() => EquipStats[GameFramework.Utility.Random.GetRandom(0, EquipStats.Length)];
 
         /// <summary>
         /// Sprites are stored from stat value 1 upward, so value 1 maps to EquipSprites[0]; None

@@ -1,3 +1,8 @@
+using App.Scripts.Custom.Manager.Data;
+using App.Scripts.Custom.Manager.Pool;
+using App.Scripts.Utility;
+using Cysharp.Threading.Tasks;
+using Newtonsoft.Json;
 using System;
 using System.Linq;
 using DG.Tweening;
@@ -58,7 +63,7 @@ namespace App.Scripts.Custom.Manager.Level
                     }
                 }
 
-                sequence.SetEase(Ease.Linear).SetLoops(-1, LoopType);
+                sequence.SetEase(Ease.Linear).SetLoops(-1, (DG.Tweening.LoopType)LoopType);
                 return sequence;
             }
 
@@ -115,9 +120,14 @@ namespace App.Scripts.Custom.Manager.Level
 
             // Every tween loops forever with linear easing. An AnimType outside these cases leaves
             // tween null, so this line throws.
-            tween.SetEase(Ease.Linear).SetLoops(-1, LoopType).SetRelative(this.IsRelative);
+            tween.SetEase(Ease.Linear).SetLoops(-1, (DG.Tweening.LoopType)LoopType).SetRelative(this.IsRelative);
 
             return tween;
         }
     }
+
+    /// <summary>
+    /// Takes no arguments, so listeners learn only that the level ended.
+    /// </summary>
+    public delegate void OnLevelFinished();
 }

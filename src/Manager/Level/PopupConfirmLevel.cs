@@ -59,7 +59,7 @@ namespace App.Scripts.Custom.Manager.Level
                 // without reward leaves the current stage untouched.
                 GameRoot.Advertisement.ShowRewardedVideo(() =>
                 {
-                    if (GameManager.Mode == GameMode.Level) GameRoot.Level.CurrentLevelNumber = levelNumber;
+                    if (GameManager.Mode == GameMode.LevelMode) GameRoot.Level.CurrentLevelNumber = levelNumber;
                     else GameRoot.Level.CurrentInfiniteNumber = InfiniteNumber;
                     MonoSingleton<HomeManager>.Instance.ClickPlay(energy);
                 }, null);
@@ -81,7 +81,7 @@ namespace App.Scripts.Custom.Manager.Level
             {
                 // The chosen number must be written before ClickPlay so the game starts on this
                 // stage rather than the previous one.
-                if (GameManager.Mode == GameMode.Level) GameRoot.Level.CurrentLevelNumber = levelNumber;
+                if (GameManager.Mode == GameMode.LevelMode) GameRoot.Level.CurrentLevelNumber = levelNumber;
                 else GameRoot.Level.CurrentInfiniteNumber = InfiniteNumber;
                 
                 MonoSingleton<HomeManager>.Instance.ClickPlay(energy);

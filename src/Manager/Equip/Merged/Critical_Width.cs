@@ -1,6 +1,7 @@
 using App.Scripts.Custom.Callbacks;
 using App.Scripts.Custom.Manager.Ball;
 using App.Scripts.Custom.Manager.Board;
+using App.Scripts.Custom.Manager.Statistic;
 using UnityEngine;
 
 namespace App.Scripts.Custom.Manager.Equip.Merged

@@ -16,7 +16,7 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
         {
             base.Call(brick, ball);
             
-            if (ball != null && Utility.Random.GetRandomDouble() < 0.2f)
+            if (ball != null && GameFramework.Utility.Random.GetRandomDouble() < 0.2f)
             {
                 // No extra ball when 3 or fewer bricks remain.
                 if (GameRoot.Brick.CountBrick() <= 3)
@@ -25,7 +25,7 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
                 }
                 Vector3 position = ball.Position;
                 //随机方向折射减少游戏的确定性
-                Vector3 direction = Quaternion.Euler(0f, 0f, (float)Utility.Random.GetRandomDouble() * 360) * ball.Data.Direction;
+                Vector3 direction = Quaternion.Euler(0f, 0f, (float)GameFramework.Utility.Random.GetRandomDouble() * 360) * ball.Data.Direction;
                 // The new ball uses the selected ball type at speed 6.5.
                 GameRoot.Ball.ShowBall((BallEnum)GameData.SelectBallId, position, direction.normalized, 6.5f);
             }

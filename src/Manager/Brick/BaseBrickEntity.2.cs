@@ -1,7 +1,0 @@
-namespace App.Scripts.Custom.Manager.Brick
-{
-    /// <summary>
-    /// Hands over the brick being hidden so handlers know which one.
-    /// </summary>
-    public delegate void OnBrickHide(BaseBrickEntity brick);
-}

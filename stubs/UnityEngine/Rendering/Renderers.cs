@@ -1,0 +1,186 @@
+// Stand-in for UnityEngine's sprites, materials and renderers (Unity engine, not rebuilt): no drawing;
+// they keep the values that the game sets and give them back. Art is a blank placeholder.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+    }
+
+    public class Texture2D : Texture
+    {
+    }
+
+    /// <summary>A blank sprite placeholder.</summary>
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; set; }
+
+        public static Sprite Create(string name)
+        {
+            return new Sprite { name = name };
+        }
+    }
+
+    public class Shader : Object
+    {
+        private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+
+        public static int PropertyToID(string name)
+        {
+            if (!ids.TryGetValue(name, out int id)) ids[name] = id = ids.Count + 1;
+            return id;
+        }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
+
+        public Color color { get; set; } = Color.white;
+
+        public void SetTextureOffset(int nameID, Vector2 value) => offsets[nameID] = value;
+
+        public Vector2 GetTextureOffset(int nameID) => offsets.TryGetValue(nameID, out var v) ? v : default;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+
+        public Material material { get; set; } = new Material();
+
+        public Material sharedMaterial
+        {
+            get => material;
+            set => material = value;
+        }
+
+        public int sortingOrder { get; set; }
+
+        public string sortingLayerName { get; set; } = "Default";
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+
+        public Color color { get; set; } = Color.white;
+
+        public Vector2 size { get; set; } = Vector2.one;
+
+        public bool flipX { get; set; }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] positions = new Vector3[2];
+
+        public int positionCount
+        {
+            get => positions.Length;
+            set => System.Array.Resize(ref positions, value);
+        }
+
+        public bool useWorldSpace { get; set; } = true;
+
+        public float startWidth { get; set; } = 1f;
+
+        public float endWidth { get; set; } = 1f;
+
+        public float widthMultiplier { get; set; } = 1f;
+
+        public Color startColor { get; set; } = Color.white;
+
+        public Color endColor { get; set; } = Color.white;
+
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+
+        public Vector3 GetPosition(int index) => positions[index];
+
+        public void SetPositions(Vector3[] values) => positions = (Vector3[])values.Clone();
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float widthMultiplier { get; set; } = 1f;
+
+        public float time { get; set; } = 1f;
+
+        public bool emitting { get; set; } = true;
+
+        public void Clear()
+        {
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+
+        public void Stop() => isPlaying = false;
+
+        public void Clear()
+        {
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public float speed { get; set; } = 1f;
+
+        public void Play(string stateName) => parameters["state"] = stateName;
+
+        public void SetTrigger(string name) => parameters[name] = true;
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+
+        public Camera worldCamera { get; set; }
+
+        public int sortingOrder { get; set; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+
+        public bool interactable { get; set; } = true;
+
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect == null ? screenPoint : (Vector2)rect.InverseTransformPoint(screenPoint);
+            return true;
+        }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    /// <summary>Named by a using only.</summary>
+    public class SortingGroup : Behaviour
+    {
+        public int sortingOrder { get; set; }
+    }
+}
