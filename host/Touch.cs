@@ -1,4 +1,5 @@
 // Feeds the start's finger commands to the touch stand-in.
+using Lean.Touch;
 using UnityEngine;
 
 namespace Host
@@ -7,6 +8,9 @@ namespace Host
     {
         public static void Feed(Vector3 point, bool? pressed)
         {
+            if (pressed == true) LeanTouch.SimulateDown(point);
+            else if (pressed == false) LeanTouch.SimulateUp(point);
+            else LeanTouch.SimulateMove(point);
         }
     }
 }
