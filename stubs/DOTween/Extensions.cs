@@ -89,22 +89,6 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>Stops and drops the tween; complete true first sets its end value and calls OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active || t.sequenceParent != null) return;
-            if (complete && !t.complete && !float.IsInfinity(t.FullDuration(false)))
-            {
-                if (!t.started) t.DoStartup();
-                if (t.active && t.SafeRender(t.FullDuration(false)))
-                {
-                    t.complete = true;
-                    Tween.Invoke(t.onComplete);
-                }
-            }
-            t.KillNow();
-        }
-
         public static T Pause<T>(this T t) where T : Tween
         {
             if (t != null && t.active) t.playing = false;
@@ -209,5 +193,13 @@ namespace DG.Tweening
 
         public static TweenerCore<float, float, FloatOptions> DOValue(this Slider target, float endValue, float duration) =>
             new TweenerCore<float, float, FloatOptions>(target, () => target.value, v => target.value = v, endValue, duration, Tweens.Lerp, Tweens.Add);
+    }
+
+    /// <summary>Shortcuts of the TextMesh Pro module.</summary>
+    public static class ShortcutExtensionsTMPText
+    {
+        /// <summary>Tweens the alpha of the text's color.</summary>
+        public static TweenerCore<Color, Color, ColorOptions> DOFade(this TMPro.TMP_Text target, float endValue, float duration) =>
+            ShortcutExtensions.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
     }
 }

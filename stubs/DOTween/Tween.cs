@@ -8,6 +8,22 @@ namespace DG.Tweening
     /// <summary>A tween or a sequence: delay, loops, ease, callbacks, play state.</summary>
     public abstract class Tween
     {
+        /// <summary>Stops and drops the tween; complete true first sets its end value and calls OnComplete.</summary>
+        public void Kill(bool complete = false)
+        {
+            if (!active || sequenceParent != null) return;
+            if (complete && !this.complete && !float.IsInfinity(FullDuration(false)))
+            {
+                if (!started) DoStartup();
+                if (active && SafeRender(FullDuration(false)))
+                {
+                    this.complete = true;
+                    Invoke(onComplete);
+                }
+            }
+            KillNow();
+        }
+
         internal object target;
         internal float duration, delay, elapsed;
         internal int loops = 1;

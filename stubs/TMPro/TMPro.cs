@@ -52,10 +52,7 @@ namespace TMPro
             }
         }
 
-        public void AddOptions(List<string> labels)
-        {
-            foreach (var label in labels) options.Add(new OptionData(label));
-        }
+        public void AddOptions(List<OptionData> list) => options.AddRange(list);
 
         public void SetValueWithoutNotify(int input) => value_ = input;
 

@@ -23,7 +23,7 @@ namespace App.Scripts.Custom.Manager.Equip
         }
         private void OnMouseDrag()
         {
-            var mousePos = Camera.ScreenToWorldPoint(Input.mousePosition);
+            var mousePos = Camera.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
             // Kept on the z = 0 plane so the marker stays in the 2D play plane.
             mousePos.z = 0;
             CachedTransform.position = mousePos;

@@ -193,6 +193,12 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
+        public Vector3 anchoredPosition3D
+        {
+            get => localPosition;
+            set => localPosition = value;
+        }
+
         internal void TakeOver(Transform old)
         {
             localPosition = old.localPosition;

@@ -62,9 +62,18 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
     }
 
+    public enum SpriteDrawMode
+    {
+        Simple,
+        Sliced,
+        Tiled
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
+
+        public SpriteDrawMode drawMode { get; set; }
 
         public Color color { get; set; } = Color.white;
 

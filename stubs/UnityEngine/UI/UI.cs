@@ -108,6 +108,7 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
+        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public interface IEventSystemHandler

@@ -191,7 +191,7 @@ namespace App.Scripts.Custom.Manager.Game.UI
         private void Update()
         {
             // The back key toggles the pause popup.
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
             {
                 if (PopupPause.IsOn)
                     PopupPause.Close();

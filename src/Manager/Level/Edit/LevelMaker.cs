@@ -421,7 +421,7 @@ namespace App.Scripts.Custom.Manager.Level.Edit
         private BrickSlot GetBrickSlot()
         {
             // A zero-direction ray acts as a point test at the cursor on the slot layer.
-            var hit = Physics2D.Raycast(_camera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 1,
+            var hit = Physics2D.Raycast(_camera.ScreenToWorldPoint(UnityEngine.Input.mousePosition), Vector2.zero, 1,
                 Constant.Layer.SlotShift);
             if (hit.collider != null)
             {

@@ -10,7 +10,7 @@ namespace App.Scripts.Custom.Manager.Prop.Entity
         {
             // Switches the shared SaverBoard singleton on when the prop is gained.
             base.AddAbility();
-            SaverBoard.Instance.On();
+            SaverBoard.Instance.On(false);
         }
     }
 }

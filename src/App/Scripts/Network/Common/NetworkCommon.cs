@@ -1,0 +1,7 @@
+namespace App.Scripts.Network.Common
+{
+    // Named by using lines only: no type of this namespace is used yet.
+    public static class NetworkCommon
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Scripts.Utility.Extension
+{
+    // Named by using lines only: no type of this namespace is used yet.
+    public static class ExtensionUtil
+    {
+    }
+}

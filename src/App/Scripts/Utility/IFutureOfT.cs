@@ -1,0 +1,9 @@
+namespace App.Scripts.Utility
+{
+    /// <summary>
+    /// A result that arrives later; FutureCallback receives it.
+    /// </summary>
+    public interface IFuture<T>
+    {
+    }
+}

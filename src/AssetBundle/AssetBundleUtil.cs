@@ -1,0 +1,7 @@
+namespace App.Scripts.Custom.AssetBundle
+{
+    // Named by using lines only: no type of this namespace is used yet.
+    public static class AssetBundleUtil
+    {
+    }
+}

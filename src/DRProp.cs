@@ -1,0 +1,40 @@
+using System.Globalization;
+using GameFramework.DataTable;
+
+namespace App.Scripts.Custom
+{
+    /// <summary>
+    /// A prop: Id is the PropEnum value; Duration in seconds, Value as the prop reads it.
+    /// </summary>
+    public class DRProp : IDataRow
+    {
+        public int Id { get; private set; }
+
+        public string EntityType { get; private set; }
+
+        public string EntityPath { get; private set; }
+
+        public float Duration { get; private set; }
+
+        public float Value { get; private set; }
+
+        public string KeyName { get; private set; }
+
+        public string KeyInfo { get; private set; }
+
+        public bool ParseDataRow(string dataRowString, object userData)
+        {
+            string[] columns = dataRowString.Split('\t');
+            int index = 1;
+            Id = int.Parse(columns[index++]);
+            index++;
+            EntityType = columns[index++];
+            EntityPath = columns[index++];
+            Duration = float.Parse(columns[index++], CultureInfo.InvariantCulture);
+            Value = float.Parse(columns[index++], CultureInfo.InvariantCulture);
+            KeyName = columns[index++];
+            KeyInfo = columns[index++];
+            return true;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Scripts.Custom.Manager.Data
+{
+    // Named by using lines only: no type of this namespace is used yet.
+    public static class DataUtil
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace App.Scripts.Custom.Manager.Game.Event
+{
+    // Named by `using` lines (PanelBallSkin); nothing in src reads it yet.
+    public enum GameEventType
+    {
+        None,
+        ChangeScene,
+        ChangeSkin,
+    }
+}

@@ -1,0 +1,10 @@
+namespace App.Scripts.Custom.Manager.Loading
+{
+    // Named by `using` lines (LevelComponent); nothing in src reads it yet.
+    public enum LoadingState
+    {
+        None,
+        Loading,
+        Loaded,
+    }
+}
