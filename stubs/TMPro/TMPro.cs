@@ -7,18 +7,12 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Text : MaskableGraphic
+    public class TMP_Text : Graphic
     {
         public virtual string text { get; set; } = "";
-
-        public float fontSize { get; set; } = 36f;
     }
 
     public class TextMeshProUGUI : TMP_Text
-    {
-    }
-
-    public class TextMeshPro : TMP_Text
     {
     }
 
@@ -55,10 +49,6 @@ namespace TMPro
         public void AddOptions(List<OptionData> list) => options.AddRange(list);
 
         public void SetValueWithoutNotify(int input) => value_ = input;
-
-        public void RefreshShownValue()
-        {
-        }
     }
 
     public class TMP_InputField : Selectable
@@ -70,7 +60,5 @@ namespace TMPro
         public string text { get; set; } = "";
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-
-        public void SetTextWithoutNotify(string input) => text = input;
     }
 }

@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => gameObject_.GetComponent(type);
 
-        public bool TryGetComponent<T>(out T component) => gameObject_.TryGetComponent(out component);
-
         public T[] GetComponents<T>() => gameObject_.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject_.GetComponentInChildren<T>(includeInactive);
@@ -69,10 +67,6 @@ namespace UnityEngine
         internal bool started;
 
         public static void print(object message) => Debug.Log(message);
-
-        public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
     }
 
     public sealed class Coroutine
@@ -84,23 +78,14 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 }

@@ -101,12 +101,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -137,8 +131,5 @@ namespace UnityEngine
 
         public static GameObject Find(string name) =>
             EngineLoop.AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.name == name);
-
-        public static GameObject FindWithTag(string tag) =>
-            EngineLoop.AllObjects().FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
     }
 }

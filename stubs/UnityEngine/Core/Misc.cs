@@ -56,9 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool isEditor => false;
-
-        public static int targetFrameRate { get; set; } = 60;
     }
 
     public enum KeyCode
@@ -81,15 +78,11 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static bool mouseHeld, mouseDown, mouseUp;
+        private static bool mouseHeld, mouseDown;
 
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-
-        public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
@@ -98,7 +91,6 @@ namespace UnityEngine
         {
             mousePosition = position;
             if (pressed == true && !mouseHeld) mouseDown = true;
-            if (pressed == false && mouseHeld) mouseUp = true;
             if (pressed.HasValue) mouseHeld = pressed.Value;
         }
 
@@ -109,7 +101,6 @@ namespace UnityEngine
         {
             keysDown.Clear();
             mouseDown = false;
-            mouseUp = false;
         }
 
         internal static void Reset()
@@ -134,12 +125,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public float orthographicSize { get; set; } = 5f;
-
-        public bool orthographic { get; set; } = true;
-
-        public Color backgroundColor { get; set; }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 

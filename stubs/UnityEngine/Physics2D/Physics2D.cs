@@ -38,12 +38,6 @@ namespace UnityEngine
 
         public bool simulated { get; set; } = true;
 
-        public float gravityScale { get; set; } = 1f;
-
-        public float mass { get; set; } = 1f;
-
-        public float angularVelocity { get; set; }
-
         public Vector2 position
         {
             get => transform.position;
@@ -52,7 +46,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
         }
     }
 
@@ -100,10 +94,6 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
     }
 
-    public class PolygonCollider2D : Collider2D
-    {
-    }
-
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
@@ -115,19 +105,13 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
 
-        public Collider2D otherCollider { get; internal set; }
-
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-
         public GameObject gameObject => collider.gameObject;
 
         public Transform transform => collider.transform;
 
         public ContactPoint2D[] contacts { get; internal set; }
 
-        public Vector2 relativeVelocity { get; internal set; }
 
-        public ContactPoint2D GetContact(int index) => contacts[index];
     }
 
     public struct RaycastHit2D
@@ -143,8 +127,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
 
         public Transform transform => collider != null ? collider.transform : null;
-
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -172,10 +154,6 @@ namespace UnityEngine
         private static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-
-        public static bool queriesHitTriggers { get; set; } = true;
-
         /// <summary>The layer collision matrix of the project settings.</summary>
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
@@ -190,8 +168,6 @@ namespace UnityEngine
                 ignoredLayers.Remove((layer2, layer1));
             }
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((layer1, layer2));
 
         internal static IEnumerable<Collider2D> Colliders() =>
             EngineLoop.AllObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider2D>()).Where(c => c.Live);
@@ -233,7 +209,7 @@ namespace UnityEngine
         }
 
         private static bool Accept(Collider2D c, int layerMask) =>
-            (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
+            (layerMask & (1 << c.gameObject.layer)) != 0;
 
         // A box in world space: centre, half extents and the rotation about z.
         private static void Box(Collider2D c, out Vector2 center, out Vector2 half, out Quaternion rotation)
@@ -372,7 +348,6 @@ namespace UnityEngine
             foreach (var body in bodies)
             {
                 if (body.destroyed) continue;
-                if (body.bodyType == RigidbodyType2D.Dynamic) body.velocity += gravity * body.gravityScale * dt;
                 Vector2 move = body.velocity * dt;
                 float step = body.GetComponentsInChildren<CircleCollider2D>().Select(c => c.WorldRadius).DefaultIfEmpty(0.25f).Min() * 0.5f;
                 int substeps = Mathf.Clamp(Mathf.CeilToInt(move.magnitude / Mathf.Max(step, 0.01f)), 1, 20);
@@ -399,26 +374,18 @@ namespace UnityEngine
                     Vector2 v = body.velocity;
                     float dot = Vector2.Dot(v, normal);
                     if (dot < 0f) body.velocity = v - 2f * dot * normal;
-                    if (touching.Add((own, other))) SendCollision(own, other, normal, v);
+                    if (touching.Add((own, other))) SendCollision(own, other, normal);
                 }
             }
         }
 
         private static bool Ignored(Collider2D a, Collider2D b) => ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer));
 
-        private static void SendCollision(Collider2D own, Collider2D other, Vector2 normal, Vector2 velocity)
+        private static void SendCollision(Collider2D own, Collider2D other, Vector2 normal)
         {
             Vector2 point = own.Center - normal * (own is CircleCollider2D c ? c.WorldRadius : 0f);
-            var toOwn = new Collision2D
-            {
-                collider = other, otherCollider = own, relativeVelocity = velocity,
-                contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
-            };
-            var toOther = new Collision2D
-            {
-                collider = own, otherCollider = other, relativeVelocity = -velocity,
-                contacts = new[] { new ContactPoint2D { point = point, normal = -normal } }
-            };
+            var toOwn = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
+            var toOther = new Collision2D { collider = own, contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } };
             EngineLoop.SendToObject(own.gameObject, "OnCollisionEnter2D", toOwn);
             EngineLoop.SendToObject(other.gameObject, "OnCollisionEnter2D", toOther);
         }

@@ -4,19 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
-    }
-
     /// <summary>A blank sprite placeholder.</summary>
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-
         public static Sprite Create(string name)
         {
             return new Sprite { name = name };
@@ -41,25 +31,13 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public void SetTextureOffset(int nameID, Vector2 value) => offsets[nameID] = value;
-
-        public Vector2 GetTextureOffset(int nameID) => offsets.TryGetValue(nameID, out var v) ? v : default;
     }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
 
-        public Material material { get; set; } = new Material();
-
-        public Material sharedMaterial
-        {
-            get => material;
-            set => material = value;
-        }
-
         public int sortingOrder { get; set; }
-
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public enum SpriteDrawMode
@@ -78,8 +56,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public Vector2 size { get; set; } = Vector2.one;
-
-        public bool flipX { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -100,15 +76,9 @@ namespace UnityEngine
 
         public float widthMultiplier { get; set; } = 1f;
 
-        public Color startColor { get; set; } = Color.white;
-
-        public Color endColor { get; set; } = Color.white;
-
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
         public Vector3 GetPosition(int index) => positions[index];
-
-        public void SetPositions(Vector3[] values) => positions = (Vector3[])values.Clone();
     }
 
     public class TrailRenderer : Renderer
@@ -117,8 +87,6 @@ namespace UnityEngine
 
         public float time { get; set; } = 1f;
 
-        public bool emitting { get; set; } = true;
-
         public void Clear()
         {
         }
@@ -126,11 +94,9 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
+        public void Play()
+        {
+        }
 
         public void Clear()
         {
@@ -139,15 +105,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-        public float speed { get; set; } = 1f;
-
-        public void Play(string stateName) => parameters["state"] = stateName;
-
-        public void SetTrigger(string name) => parameters[name] = true;
-
-        public void SetBool(string name, bool value) => parameters[name] = value;
     }
 
     public enum RenderMode
@@ -162,17 +119,11 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
 
         public Camera worldCamera { get; set; }
-
-        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-
-        public bool interactable { get; set; } = true;
-
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public static class RectTransformUtility

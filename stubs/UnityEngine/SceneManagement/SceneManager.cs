@@ -18,8 +18,6 @@ namespace UnityEngine.SceneManagement
         private static string pending;
         private static Scene active;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
         /// <summary>The start registers the builder of each scene, as the editor holds its scene files.</summary>
         public static void Register(string sceneName, Action build) => builders[sceneName] = build;
 
@@ -44,20 +42,12 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = sceneName };
             Debug.Log($"[Scene] {sceneName}");
             builders[sceneName]();
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
         internal static void Reset()
         {
             pending = null;
             active = default;
-            sceneLoaded = null;
         }
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
     }
 }
