@@ -345,6 +345,7 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime;
             var bodies = EngineLoop.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>())
                 .Where(b => b != null && b.simulated && b.bodyType != RigidbodyType2D.Static).ToArray();
+            var colliders = Colliders().ToArray();
             foreach (var body in bodies)
             {
                 if (body.destroyed) continue;
@@ -354,21 +355,21 @@ namespace UnityEngine
                 for (int i = 0; i < substeps && !body.destroyed && body.gameObject.activeInHierarchy; i++)
                 {
                     body.position += body.velocity * (dt / substeps);
-                    if (body.bodyType == RigidbodyType2D.Dynamic) Resolve(body);
+                    if (body.bodyType == RigidbodyType2D.Dynamic) Resolve(body, colliders);
                 }
             }
             Contacts();
         }
 
         // Reflects a dynamic body off the solid colliders it reaches and pushes it out of them.
-        private static void Resolve(Rigidbody2D body)
+        private static void Resolve(Rigidbody2D body, Collider2D[] colliders)
         {
             foreach (var own in body.GetComponentsInChildren<Collider2D>())
             {
                 if (!own.Live || own.isTrigger) continue;
-                foreach (var other in Colliders().ToArray())
+                foreach (var other in colliders)
                 {
-                    if (other.isTrigger || other.attachedRigidbody == body || Ignored(own, other)) continue;
+                    if (!other.Live || other.isTrigger || other.attachedRigidbody == body || Ignored(own, other)) continue;
                     if (!Overlap(own, other, out var normal, out var depth)) continue;
                     body.position += normal * depth;
                     Vector2 v = body.velocity;
