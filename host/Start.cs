@@ -77,7 +77,7 @@ namespace Host
                         EngineLoop.Step();
                         break;
                     case "click":
-                        Click(words[1]);
+                        Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                         EngineLoop.Step();
                         break;
                     case "call":
@@ -113,18 +113,19 @@ namespace Host
             Touch.Feed(point, pressed);
         }
 
-        private static GameObject Find(string name, bool activeOnly)
+        /// <summary>The n-th object of that name, in the order the screen prints them.</summary>
+        private static GameObject Find(string name, bool activeOnly, int n = 1)
         {
             var match = EngineLoop.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
                 .Select(t => t.gameObject).Where(o => o.name == name && (!activeOnly || o.activeInHierarchy)).ToArray();
-            if (match.Length == 0) throw new ArgumentException($"no {(activeOnly ? "active " : "")}object named {name}");
-            return match[0];
+            if (match.Length < n) throw new ArgumentException($"no {(activeOnly ? "active " : "")}object named {name} ({n})");
+            return match[n - 1];
         }
 
-        /// <summary>A player's tap on the active button of the named object.</summary>
-        private void Click(string name)
+        /// <summary>A player's tap on the active button of the named object (the n-th of that name).</summary>
+        private void Click(string name, int n)
         {
-            GameObject go = Find(name, true);
+            GameObject go = Find(name, true, n);
             var handlers = go.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0) throw new ArgumentException($"{name} has no button");
             foreach (var h in handlers) h.OnPointerClick(new PointerEventData { position = go.transform.position, clickTime = Time.unscaledTime });

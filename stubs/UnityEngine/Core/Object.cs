@@ -157,12 +157,11 @@ namespace UnityEngine
         {
             if (fieldCache.TryGetValue(type, out var list)) return list;
             list = new List<FieldInfo>();
-            bool builtIn = type.Assembly == typeof(Object).Assembly;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (builtIn || IsSerialized(f)) list.Add(f);
+                    if (t.Assembly == typeof(Object).Assembly || IsSerialized(f)) list.Add(f);
                 }
             }
             fieldCache[type] = list;
@@ -203,8 +202,12 @@ namespace UnityEngine
                 case Object o:
                     return map.TryGetValue(o, out var mapped) ? mapped : o;
                 case string _:
-                case Delegate _:
                     return value;
+                case Delegate d:
+                    // A listener set in the inspector calls the copy when its target is inside the copied hierarchy.
+                    return d.Target is Object target && map.TryGetValue(target, out var copyTarget)
+                        ? Delegate.CreateDelegate(d.GetType(), copyTarget, d.Method)
+                        : d;
                 case Array array:
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), map, depth + 1), i);

@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using App.Scripts.Custom;
+using App.Scripts.Custom.Common.Data;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Boot, Home and the way to Play, as a player does it.</summary>
+    public class HomeTests : IDisposable
+    {
+        private readonly Player player = new Player();
+
+        /// <summary>Writes the save of the player's folder before a launch, as an earlier session would have.</summary>
+        private void Saved(Action write)
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", player.SaveFolder);
+            try
+            {
+                write();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            }
+        }
+
+        private T Read<T>(Func<T> read)
+        {
+            T value = default;
+            Saved(() => value = read());
+            return value;
+        }
+
+        private static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+        [Fact]
+        public void BootOpensHomeWithOneButtonALevel()
+        {
+            string screen = player.Run("wait 1;click ButtonLevelMode;screen");
+
+            Assert.Contains("[Scene] Home", screen);
+            Assert.DoesNotContain("Exception", screen);
+            Assert.Equal(3, Count(screen, "UILevelButton(Clone)"));
+            Assert.Single(Regex.Matches(screen, "StageCurrent[^\n]*\n\\s*Number[^\n]*\"1\""));
+            Assert.Equal(2, Regex.Matches(screen, "StageUnlock[^\n]*\n\\s*Number[^\n]*\"[23]\"").Count);
+        }
+
+        [Fact]
+        public void ConfirmingALevelSpendsEnergyAndGoesThroughLoadingToPlay()
+        {
+            string log = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 3;screen");
+
+            Assert.Contains("[Scene] Loading", log);
+            Assert.Contains("[Scene] Play", log);
+            Assert.Equal(8, Read(() => GameData.Energy));
+        }
+
+        [Fact]
+        public void ConfirmingWithoutEnergyShowsTheToastAndStaysHome()
+        {
+            Saved(() => GameData.Energy = 1);
+
+            string screen = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 1;screen");
+
+            Assert.Contains("\"Toast.NoMoreEnergy\"", screen);
+            Assert.DoesNotContain("[Scene] Loading", screen);
+            Assert.Equal(1, Read(() => GameData.Energy));
+        }
+
+        [Fact]
+        public void AClearedLevelShowsItsStarsAndOpensTheNext()
+        {
+            Saved(() =>
+            {
+                GameData.InitLevel();
+                GameData.FinishLevel(1, 2);
+            });
+
+            string screen = player.Run("wait 1;click ButtonLevelMode;screen");
+
+            var complete = Regex.Match(screen, "StageComplete[^\n]*\n(\\s+[^\n]*\n){4}").Value;
+            Assert.Contains("\"1\"", complete);
+            Assert.Single(Regex.Matches(screen, "StageCurrent[^\n]*\n\\s*Number[^\n]*\"2\""));
+            Assert.Single(Regex.Matches(screen, "StageUnlock[^\n]*\n\\s*Number[^\n]*\"3\""));
+            Assert.Equal(2, Read(() => GameData.CountLevelStar(1)));
+        }
+
+        [Fact]
+        public void AClickOnALockedLevelOnlyShowsTheToast()
+        {
+            string screen = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 2;screen");
+
+            Assert.Contains("\"Toast.CanNotChooseUnlockedLevel\"", screen);
+            Assert.DoesNotContain("Stage 2", screen);
+        }
+
+        [Fact]
+        public void TheInfinitePanelListsTheStagesWithTheirBestScores()
+        {
+            Saved(() => GameData.SetBestInfiniteModeScore(2, 1234));
+
+            string screen = player.Run("wait 1;click ButtonInfiniteMode;screen");
+
+            Assert.Equal(3, Count(screen, "UIInfiniteLevelButton(Clone)"));
+            Assert.Contains("\"1234\"", screen);
+        }
+
+        [Fact]
+        public void ALevelRowReadsItsNumberAndFile()
+        {
+            var row = new DRLevel();
+
+            Assert.True(row.ParseDataRow("\t7\tLevel 7\t7\tAssets/App/Data/Level/Binary/level_007.bytes", null));
+
+            Assert.Equal(7, row.Id);
+            Assert.Equal(7, row.Number);
+            Assert.Equal("Assets/App/Data/Level/Binary/level_007.bytes", row.FilePath);
+        }
+
+        public void Dispose() => player.Dispose();
+    }
+}
