@@ -50,10 +50,13 @@ namespace Tests
         [Fact]
         public void ConfirmingALevelSpendsEnergyAndGoesThroughLoadingToPlay()
         {
-            string log = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 3;screen");
+            string log = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 0.72;screen;wait 2;screen");
 
             Assert.Contains("[Scene] Loading", log);
-            Assert.Contains("[Scene] Play", log);
+            Assert.Contains("TextProgress (0.00, -3.00) \"100%\"", log);
+            string play = log.Substring(log.LastIndexOf("--- screen: Play", StringComparison.Ordinal));
+            Assert.Contains("ScoreBar", play);
+            Assert.DoesNotContain("InfiniteBar", play);
             Assert.Equal(8, Read(() => GameData.Energy));
         }
 
