@@ -28,6 +28,7 @@ namespace Host
         public void Boot(string scene = null)
         {
             EngineLoop.Reset();
+            GameFramework.Utility.Random.SetSeed(0);
             Scenes.Register();
             Scenes.CreateBootObjects();
             SceneManager.LoadScene(scene ?? BootScene);
@@ -167,7 +168,7 @@ namespace Host
             var sb = new StringBuilder();
             sb.AppendLine($"--- screen: {SceneManager.GetActiveScene().name}, t={Time.time:F2}s");
             foreach (var root in EngineLoop.RootObjects()) Print(root.transform, 0, sb);
-            return sb.ToString();
+            return sb.AppendLine("--- end of screen").ToString();
         }
 
         private static void Print(Transform t, int depth, StringBuilder sb)

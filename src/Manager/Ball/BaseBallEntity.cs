@@ -387,7 +387,7 @@ namespace App.Scripts.Custom.Manager.Ball
         private bool IsColliding()
         {
             var contactFilter2D = new ContactFilter2D();
-            contactFilter2D.SetLayerMask(Constant.Layer.Ball);
+            contactFilter2D.SetLayerMask(Constant.Layer.BallShift);
             return CircleCollider2D.OverlapCollider(contactFilter2D, colliding2Ds) > 0;
         }
 

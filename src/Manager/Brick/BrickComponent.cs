@@ -269,18 +269,18 @@ namespace App.Scripts.Custom.Manager.Brick
 
 		/// <summary>
 		/// Maps hp 1..MaxHpInThisTime linearly onto the sprite array. For example, with MaxHp 5 and
-		/// 4 sprites, hp 3 gives t 0.5 and index 1. If MaxHpInThisTime is 1, the divisor is 0.
+		/// 4 sprites, hp 3 gives t 0.5 and index 1. If MaxHpInThisTime is 1, every brick takes the first.
 		/// </summary>
 		public Sprite GetBrickSprite(int current)
 		{
-			var t     = (float) (current - 1) / (float) (MaxHpInThisTime - 1);
+			var t     = MaxHpInThisTime > 1 ? (float) (current - 1) / (float) (MaxHpInThisTime - 1) : 0f;
 			var index = (int) Mathf.Lerp(0, (float) (BrickSprites.Length - 1), t);
 			return BrickSprites[index];
 		}
 
 		public Color GetBrickSprite2(int current)
 		{
-			float t     = (float) (current     - 1) / (float) (MaxHpInThisTime - 1);
+			float t     = MaxHpInThisTime > 1 ? (float) (current     - 1) / (float) (MaxHpInThisTime - 1) : 0f;
 			int   index = (int) Mathf.Lerp(0, (float) (BrickColors.Length - 1), t);
 			return BrickColors[index];
 		}
