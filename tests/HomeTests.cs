@@ -12,27 +12,6 @@ namespace Tests
     {
         private readonly Player player = new Player();
 
-        /// <summary>Writes the save of the player's folder before a launch, as an earlier session would have.</summary>
-        private void Saved(Action write)
-        {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", player.SaveFolder);
-            try
-            {
-                write();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            }
-        }
-
-        private T Read<T>(Func<T> read)
-        {
-            T value = default;
-            Saved(() => value = read());
-            return value;
-        }
-
         private static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
         [Fact]
@@ -57,25 +36,25 @@ namespace Tests
             string play = log.Substring(log.LastIndexOf("--- screen: Play", StringComparison.Ordinal));
             Assert.Contains("ScoreBar", play);
             Assert.DoesNotContain("InfiniteBar", play);
-            Assert.Equal(8, Read(() => GameData.Energy));
+            Assert.Equal(8, player.Read(() => GameData.Energy));
         }
 
         [Fact]
         public void ConfirmingWithoutEnergyShowsTheToastAndStaysHome()
         {
-            Saved(() => GameData.Energy = 1);
+            player.Saved(() => GameData.Energy = 1);
 
             string screen = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 1;screen");
 
             Assert.Contains("\"Toast.NoMoreEnergy\"", screen);
             Assert.DoesNotContain("[Scene] Loading", screen);
-            Assert.Equal(1, Read(() => GameData.Energy));
+            Assert.Equal(1, player.Read(() => GameData.Energy));
         }
 
         [Fact]
         public void AClearedLevelShowsItsStarsAndOpensTheNext()
         {
-            Saved(() =>
+            player.Saved(() =>
             {
                 GameData.InitLevel();
                 GameData.FinishLevel(1, 2);
@@ -87,7 +66,7 @@ namespace Tests
             Assert.Contains("\"1\"", complete);
             Assert.Single(Regex.Matches(screen, "StageCurrent[^\n]*\n\\s*Number[^\n]*\"2\""));
             Assert.Single(Regex.Matches(screen, "StageUnlock[^\n]*\n\\s*Number[^\n]*\"3\""));
-            Assert.Equal(2, Read(() => GameData.CountLevelStar(1)));
+            Assert.Equal(2, player.Read(() => GameData.CountLevelStar(1)));
         }
 
         [Fact]
@@ -102,7 +81,7 @@ namespace Tests
         [Fact]
         public void TheInfinitePanelListsTheStagesWithTheirBestScores()
         {
-            Saved(() => GameData.SetBestInfiniteModeScore(2, 1234));
+            player.Saved(() => GameData.SetBestInfiniteModeScore(2, 1234));
 
             string screen = player.Run("wait 1;click ButtonInfiniteMode;screen");
 

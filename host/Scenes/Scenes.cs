@@ -35,6 +35,7 @@ namespace Host
             LoadingScene.Register();
             PlayScene.Register();
             PoolsScene.Register();
+            ResultScene.Register();
         }
 
         /// <summary>The boot objects that live across scenes: GameRoot with its components, and PlayManager.</summary>

@@ -93,6 +93,12 @@ namespace UnityGameFramework.Runtime
             HideEntity(entity.Id, userData);
         }
 
+        /// <summary>Hides every shown entity and drops those still loading.</summary>
+        public void HideAllLoadedEntities()
+        {
+            foreach (int entityId in shown.Keys.Concat(loading.Keys).ToArray()) HideEntity(entityId);
+        }
+
         public bool HasEntity(int entityId) => shown.TryGetValue(entityId, out EntityLogic logic) && logic != null;
 
         /// <summary>The shown entity with that id, or null.</summary>

@@ -42,6 +42,14 @@ namespace App.Scripts.Custom.Manager.Game
             }
         }
 
+        /// <summary>
+        /// Leaving the Play scene hides what the round left on the field.
+        /// </summary>
+        private void OnDestroy()
+        {
+            GameRoot.Entity.HideAllLoadedEntities();
+        }
+
         private void LateUpdate()
         {
             // Runs after every Update so registered callbacks see that frame's changes.
