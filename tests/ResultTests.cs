@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using App.Scripts.Custom.Common.Data;
 using Xunit;
 
@@ -11,45 +13,65 @@ namespace Tests
 
         private static string Last(string log) => log.Substring(log.LastIndexOf("--- screen", StringComparison.Ordinal));
 
-        /// <summary>Clears level 1, claims with the button, and gives the coins gained and the result screen.</summary>
-        private static (int coins, string result, string home) ClearAndClaim(string button)
+        private static int Number(string screen, string name) => int.Parse(Regex.Match(screen, name + @" \([^)]*\) ""\+?(\d+)").Groups[1].Value);
+
+        /// <summary>Clears level 1 with 90 exp saved, claims with the button; gives the coins gained and the screens.</summary>
+        private static (int coins, string result, string home, int level, float exp) ClearAndClaim(string button)
         {
             using var player = new Player();
+            player.Saved(() => GameData.PlayerExp = 90);
             player.Launch();
             player.Send(StartLevel1);
             player.FollowBall("screen: Result", 120);
             player.Send("wait 4");
             string result = player.Screen();
-            player.Send($"click {button};wait 2");
+            player.Send($"click {button};wait 2;click ButtonClose");
             string home = player.Screen();
             player.Quit();
-            return (player.Read(() => GameData.Coin) - 500, result, home);
+            return (player.Read(() => GameData.Coin) - 500, result, Last(home), player.Read(() => GameData.PlayerLevel), player.Read(() => GameData.PlayerExp));
         }
 
         [Fact]
-        public void AClearedLevelShowsItsStarsAndTheVideoDoublesTheCoins()
+        public void AClearedLevelGivesItsRewardsAndTheVideoDoublesThem()
         {
             var once = ClearAndClaim("ButtonClaim");
             var twice = ClearAndClaim("ButtonClaimX2");
 
             Assert.Contains("RibbonClear", once.result);
-            Assert.DoesNotContain("RibbonFail", once.result);
-            Assert.True(once.coins > 0);
+            Assert.Equal(3, Regex.Matches(once.result, @"\n\s+Star ").Count);
+            // The reward rule of the shipped config: 0.01 exp and 0.02 coins a point, 5 exp and 10 coins a lucky
+            // bonus, 20 exp and 50 coins for the clear, 10 exp and 20 coins a play.
+            int score = Number(once.result, "TextScore");
+            int exp = Number(once.result, "TextDeltaExp");
+            int lucky = (exp - (int)(0.01f * score + 30f)) / 5;
+            Assert.Equal(exp, (int)(0.01f * score + 5f * lucky + 20f + 10f));
+            Assert.Equal(once.coins, (int)(0.02f * score + 10f * lucky + 50f + 20f));
             Assert.Equal(2 * once.coins, twice.coins);
-            Assert.StartsWith("--- screen: Home", Last(once.home));
-            Assert.Contains("PanelLevelMode", once.home);
+            Assert.Equal(2, once.level);
+            Assert.Equal(90 + exp - 100, once.exp);
+            Assert.StartsWith("--- screen: Home", once.home);
+            Assert.Equal(500 + once.coins, int.Parse(Regex.Match(once.home, @"TextCoin \([^)]*\) ""([\d,]+)""").Groups[1].Value.Replace(",", "")));
         }
 
         [Fact]
-        public void AFailedLevelShowsTheFailRibbonAndReturnsHome()
+        public void AFailedLevelShowsItsScoreAndTheFailRibbonAndReturnsHome()
         {
             using var player = new Player();
-            string log = player.Run(StartLevel1 + ";wait 20;click ButtonNoThanks;wait 3;screen;click ButtonReturn;wait 2;screen");
+            player.Launch();
+            player.Send(StartLevel1);
+            string play = player.FollowBall("TextScore (0.00, 8.00) \"1", 30);
+            player.Send("wait 20;click ButtonNoThanks;wait 3");
+            string result = Last(player.Screen());
+            player.Send("click ButtonReturn;wait 2");
+            string home = Last(player.Screen());
+            string log = player.Quit();
 
-            string result = log.Substring(log.IndexOf("--- screen: Result", StringComparison.Ordinal));
+            int score = Regex.Matches(play, @"TextScore \(0.00, 8.00\) ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).Last();
+            Assert.True(score > 0);
             Assert.Contains("RibbonFail", result);
-            Assert.DoesNotContain("ButtonClaim", result.Substring(0, result.IndexOf("--- end", StringComparison.Ordinal)));
-            Assert.Contains("PanelLevelMode", Last(log));
+            Assert.Equal(score, Number(result, "TextScore"));
+            Assert.DoesNotContain("ButtonClaim", result);
+            Assert.Contains("PanelLevelMode", home);
             Assert.DoesNotContain("Exception", log);
             Assert.Equal(0, player.Read(() => GameData.CountLevelStar(1)));
             Assert.False(player.Read(() => GameData.HasLevel(2)));

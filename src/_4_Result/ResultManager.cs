@@ -204,6 +204,7 @@ namespace App.Scripts.Custom._4_Result
                 ShowSuccessButtons();
             else
                 ShowFailureButtons();
+            SetADs();
         }
 
         private void ShowSuccessButtons()

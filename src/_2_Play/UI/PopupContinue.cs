@@ -192,8 +192,9 @@ namespace App.Scripts.Custom._2_Play.UI
         {
             PlayManager.Instance.IsPlaying = false;
             GameRoot.Base.ResetNormalGameSpeed();
-            // The run is marked failed before the result scene loads.
+            // The run is marked failed, with its score, before the result scene loads.
             PlayManager.Instance.IsResultSucceed = false;
+            PlayManager.Instance.Score = LevelComponent.LevelScore;
             ChangeSceneEventArgs.Acquire(SceneType.Result).Fire(null);
         }
 
