@@ -37,7 +37,7 @@ namespace App.Scripts.Custom.Manager.Level
     {
         /// <summary>
         /// Static and built only once, so the slot positions are captured on the first endless run
-        /// and reused by every later run.
+        /// and reused by every later run, each of which starts with every slot free.
         /// </summary>
         private static readonly Dictionary<int, BrickSlotInfo> BrickSlotMap = new Dictionary<int, BrickSlotInfo>();
 
@@ -163,6 +163,7 @@ namespace App.Scripts.Custom.Manager.Level
                     BrickSlotMap[index++] = info;
                 }
             }
+            foreach (BrickSlotInfo info in BrickSlotMap.Values) info.HasBrick = false;
 
             MonoSingleton<UIManager>.Instance.InfiniteBar.UpdateMaxCount(InfiniteMaxBrickCount);
             MonoSingleton<UIManager>.Instance.InfiniteProgressBar.SetCountDown(3);

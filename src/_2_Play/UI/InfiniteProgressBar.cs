@@ -20,12 +20,12 @@ namespace App.Scripts.Custom._2_Play.UI
 
         /// <summary>
         /// Restarts a linear slider drain from 1 to 0 over countDown seconds, with whole seconds
-        /// shown as text. elapsedTime is not reset, so a leftover fraction from an earlier run can
-        /// shorten the first tick.
+        /// shown as text.
         /// </summary>
         public void SetCountDown(float countDown)
         {
             totalCountDown = countDown;
+            elapsedTime = 0;
 
             TextCountDown.text = countDown.ToString("F0");
             SliderCount.value = 1;
