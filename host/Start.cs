@@ -30,7 +30,7 @@ namespace Host
             EngineLoop.Reset();
             GameFramework.Utility.Random.SetSeed(0);
             Scenes.Register();
-            Scenes.CreateBootObjects();
+            Scenes.CreateBootObjects(scene == null);
             SceneManager.LoadScene(scene ?? BootScene);
             EngineLoop.Step();
         }
@@ -159,10 +159,18 @@ namespace Host
         private static object Convert(string word, Type type)
         {
             if (type.IsEnum) return Enum.Parse(type, word);
+            if (type.IsArray)
+            {
+                // A params array: its items separated by commas in one word.
+                string[] items = word.Split(',');
+                var array = Array.CreateInstance(type.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++) array.SetValue(Convert(items[i], type.GetElementType()), i);
+                return array;
+            }
             return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Every active object as an indented tree with its position and the text it shows.</summary>
+        /// <summary>Every active object as an indented tree with its position and the text (image or line) it shows.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
@@ -178,6 +186,14 @@ namespace Host
             sb.Append(' ', depth * 2).Append(t.name).Append(string.Format(CultureInfo.InvariantCulture, " ({0:F2}, {1:F2})", p.x, p.y));
             var text = t.GetComponent<TMP_Text>();
             if (text != null && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            var image = t.GetComponent<UnityEngine.UI.Image>();
+            if (image != null && image.sprite != null) sb.Append(" [").Append(image.sprite.name).Append(']');
+            var line = t.GetComponent<LineRenderer>();
+            if (line != null && line.positionCount > 1 && line.startWidth > 0f && line.GetPosition(0) != line.GetPosition(line.positionCount - 1))
+            {
+                Vector3 a = line.GetPosition(0), b = line.GetPosition(line.positionCount - 1);
+                sb.Append(string.Format(CultureInfo.InvariantCulture, " line ({0:F2}, {1:F2})-({2:F2}, {3:F2})", a.x, a.y, b.x, b.y));
+            }
             sb.AppendLine();
             foreach (Transform child in t) Print(child, depth + 1, sb);
         }

@@ -5,6 +5,7 @@ using App.Scripts.Custom.Manager.Brick;
 using App.Scripts.Custom.Manager.Combo;
 using App.Scripts.Custom.Manager.Equip;
 using App.Scripts.Custom.Manager.Level;
+using App.Scripts.Custom.Manager.Localization;
 using App.Scripts.Custom.Manager.Mobile;
 using App.Scripts.Custom.Manager.Pool;
 using App.Scripts.Custom.Manager.Prop;
@@ -40,10 +41,12 @@ namespace App.Scripts.Custom
         public static BrickComponent Brick { get; private set; }
         public static ComboComponent Combo { get; private set; }
         public static EquipComponent Equip { get; private set; }
+        public static GameServicesComponent GameServices { get; private set; }
         public static LevelComponent Level { get; private set; }
         public static PoolComponent Pool { get; private set; }
         public static PropComponent Prop { get; private set; }
         public static StatComponent Stat { get; private set; }
+        public static I2LocalizationComponent Localization { get; private set; }
 
         public static void Init(GameObject boot)
         {
@@ -62,10 +65,12 @@ namespace App.Scripts.Custom
             Brick = boot.GetComponent<BrickComponent>();
             Combo = boot.GetComponent<ComboComponent>();
             Equip = boot.GetComponent<EquipComponent>();
+            GameServices = boot.GetComponent<GameServicesComponent>();
             Level = boot.GetComponent<LevelComponent>();
             Pool = boot.GetComponent<PoolComponent>();
             Prop = boot.GetComponent<PropComponent>();
             Stat = boot.GetComponent<StatComponent>();
+            Localization = boot.GetComponent<I2LocalizationComponent>();
 
             Preload();
 

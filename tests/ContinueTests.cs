@@ -33,7 +33,7 @@ namespace Tests
 
             string screen = Last(player.Run(MissTheBall + ";wait 2;click ButtonContinueGem;screen"));
 
-            Assert.Contains("\"Toast.NotEnoughGem\"", screen);
+            Assert.Contains("\"Not enough gems!\"", screen);
             Assert.Contains("PopupContinue", screen);
             Assert.False(HasBall(screen));
             Assert.Equal(1, player.Read(() => GameData.Gem));

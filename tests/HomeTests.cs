@@ -46,7 +46,7 @@ namespace Tests
 
             string screen = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 1;screen");
 
-            Assert.Contains("\"Toast.NoMoreEnergy\"", screen);
+            Assert.Contains("\"Not enough energy!\"", screen);
             Assert.DoesNotContain("[Scene] Loading", screen);
             Assert.Equal(1, player.Read(() => GameData.Energy));
         }
@@ -74,7 +74,7 @@ namespace Tests
         {
             string screen = player.Run("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 2;screen");
 
-            Assert.Contains("\"Toast.CanNotChooseUnlockedLevel\"", screen);
+            Assert.Contains("\"This stage is still locked.\"", screen);
             Assert.DoesNotContain("Stage 2", screen);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -15,6 +16,9 @@ namespace Tests
         public readonly string SaveFolder = Directory.CreateTempSubdirectory("save").FullName;
         private Process process;
         private readonly StringBuilder log = new StringBuilder();
+
+        /// <summary>Variables set in the environment of the player's launches.</summary>
+        public readonly Dictionary<string, string> Variables = new Dictionary<string, string>();
 
         /// <summary>Launches the game, runs the commands (';' between them) and quits; gives all it printed.</summary>
         public string Run(string commands, string scene = null)
@@ -35,6 +39,7 @@ namespace Tests
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
             if (scene != null) info.ArgumentList.Add(scene);
             info.Environment["UNITY_PERSISTENT_DATA_PATH"] = SaveFolder;
+            foreach (var variable in Variables) info.Environment[variable.Key] = variable.Value;
             process = Process.Start(info);
             log.Clear();
         }

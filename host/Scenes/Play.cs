@@ -41,6 +41,25 @@ namespace Host
                 area.size = new Vector2(5.6f, 3f);
                 area.isTrigger = true;
 
+                // The props' and equipment's scene singletons: each hides itself in Awake until shown.
+                var laser = Build.Root("LaserBoard");
+                laser.AddComponent<LineRenderer>();
+                laser.AddComponent<LaserBoard>();
+                Build.Root("MachineGun").AddComponent<MachineGun>();
+                var saver = Build.Root("SaverBoard");
+                saver.transform.position = new Vector3(0f, -4.2f, 0f);
+                saver.AddComponent<Animator>();
+                var saverArea = saver.AddComponent<BoxCollider2D>();
+                saverArea.size = new Vector2(5.6f, 0.1f);
+                saverArea.isTrigger = true;
+                Build.Child<SpriteRenderer>("SaverBoardSprite", saver.transform);
+                saver.AddComponent<SaverBoard>();
+                var aiming = Build.Root("AimingReticle");
+                aiming.transform.position = new Vector3(0f, 2f, 0f);
+                aiming.AddComponent<CircleCollider2D>().isTrigger = true;
+                Build.Child<SpriteRenderer>("AimingSpriteRenderer", aiming.transform);
+                aiming.AddComponent<AimingReticle>();
+
                 var texts = Build.Root("TextCanvas");
                 texts.AddComponent<RectTransform>();
                 texts.AddComponent<TextManager>().canvas = texts.AddComponent<Canvas>();

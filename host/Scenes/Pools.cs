@@ -117,16 +117,16 @@ namespace Host
             }
             foreach (var name in new[] { "EquipAccuracy", "EquipBoardWidth", "EquipCritical", "EquipDamage", "EquipSize" })
             {
-                Prefab(name, go => Drop(go, "EquipSprite"), path + "Equip/");
+                Prefab(name, go => Drop(go, "EquipSprite").sprite = Sprite.Create(name), path + "Equip/");
             }
         }
 
         /// <summary>A falling pick-up: a kinematic body, a trigger and its sprite.</summary>
-        private static void Drop(GameObject go, string sprite)
+        private static SpriteRenderer Drop(GameObject go, string sprite)
         {
             go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             go.AddComponent<CircleCollider2D>().isTrigger = true;
-            Build.Child<SpriteRenderer>(sprite, go.transform);
+            return Build.Child<SpriteRenderer>(sprite, go.transform);
         }
 
         /// <summary>An effect: a particle system, its named children (particles, lines or plain) and an optional script.</summary>
@@ -154,12 +154,13 @@ namespace Host
             go.AddComponent(script);
         });
 
-        /// <summary>A floating UI text: a RectTransform, the text item and its text (and score image).</summary>
+        /// <summary>A floating UI text: a RectTransform, the text item and its text (and score image), its animation.</summary>
         private static void UIText(string name, Type script) => Prefab(name, go =>
         {
             go.AddComponent<RectTransform>();
             var item = (UIBaseTextItem)go.AddComponent(script);
             item.Text = Build.Text("Text", go.transform);
+            go.AddComponent<TextAnimation>();
             if (item is UIComboScore score) score.ImageScore = Build.Child<Image>("ImageScore", go.transform);
         });
     }

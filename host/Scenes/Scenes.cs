@@ -12,6 +12,7 @@ using App.Scripts.Custom.Manager.Combo;
 using App.Scripts.Custom.Manager.Equip;
 using App.Scripts.Custom.Manager.Level;
 using App.Scripts.Custom.Manager.Level.Config;
+using App.Scripts.Custom.Manager.Localization;
 using App.Scripts.Custom.Manager.Mobile;
 using App.Scripts.Custom.Manager.Player;
 using App.Scripts.Custom.Manager.Pool;
@@ -35,11 +36,15 @@ namespace Host
             LoadingScene.Register();
             PlayScene.Register();
             PoolsScene.Register();
+            TestScene.Register();
             ResultScene.Register();
         }
 
-        /// <summary>The boot objects that live across scenes: GameRoot with its components, and PlayManager.</summary>
-        public static void CreateBootObjects()
+        /// <summary>
+        /// The boot objects that live across scenes: GameRoot with its components, and PlayManager, which starts the
+        /// game's own flow; a scene made for the editor opens with GameRoot alone.
+        /// </summary>
+        public static void CreateBootObjects(bool player)
         {
             GameObject root = Build.Root("GameRoot");
             Object.DontDestroyOnLoad(root);
@@ -49,7 +54,9 @@ namespace Host
                 typeof(ResourceComponent), typeof(EntityComponent), typeof(WebRequestComponent),
                 typeof(AdvertisementComponent), typeof(AudioComponent), typeof(BallComponent), typeof(BoardComponent),
                 typeof(BrickComponent), typeof(ComboComponent), typeof(EquipComponent), typeof(LevelComponent),
-                typeof(PoolComponent), typeof(PropComponent), typeof(StatComponent), typeof(GameRootComponent)
+                typeof(PoolComponent), typeof(PropComponent), typeof(StatComponent), typeof(I2LocalizationComponent),
+                typeof(GameServicesComponent),
+                typeof(GameRootComponent)
             })
             {
                 root.AddComponent(type);
@@ -59,9 +66,17 @@ namespace Host
             Build.Set(root.GetComponent<ComboComponent>(), "InfiniteModeScoreSprites", Sprites("ComboInfinite", 11));
             Build.Set(root.GetComponent<EquipComponent>(), "EquipSprites", Sprites("Equip", Enum.GetValues(typeof(EquipStat)).Length - 1));
             Build.Set(root.GetComponent<PropComponent>(), "PropSprites", Sprites("Prop", Enum.GetValues(typeof(PropEnum)).Length - 1));
+            // The CSV that LoadURL merges: I2_LOCALIZATION_URL (http(s), file or asset path), else the shipped one.
+            Build.Set(root.GetComponent<I2LocalizationComponent>(), "URL", Environment.GetEnvironmentVariable("I2_LOCALIZATION_URL") ?? "Assets/I2/Remote.csv");
+            Build.Set(root.GetComponent<I2LocalizationComponent>(), "Category", "Remote");
 
+            if (!player)
+            {
+                Build.Done();
+                return;
+            }
             GameObject play = Build.Root("PlayManager");
-            play.AddComponent<PlayManager>();
+            Build.Set(play.AddComponent<PlayManager>(), "GameServices", root.GetComponent<GameServicesComponent>());
             var common = Build.Child<CommonUI>("CommonUI", play.transform);
             var wealth = Build.Child<UIWealth>("UIWealth", common.transform, 0f, 9f);
             Build.Set(wealth, "TextCoin", Build.Text("TextCoin", wealth.transform, "", -2f));

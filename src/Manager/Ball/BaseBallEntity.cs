@@ -188,6 +188,9 @@ namespace App.Scripts.Custom.Manager.Ball
             base.OnShow(userData);
             // Data is reassigned on every show because pooled entities receive new data each time.
             Data = (BallData)userData;
+            // A pooled ball may come back as another skin or after an upgrade, so its stats are read anew.
+            UnInitStat();
+            InitStat();
             GameRoot.Ball.AddBall(this);
             ChangeSize();
             DisablePenetration();

@@ -123,6 +123,10 @@ namespace App.Scripts.Custom.Manager.Board
         {
             base.OnShow(userData);
             Data = (BoardData)userData;
+            // A pooled board reads its skin's stats anew and starts at its own width.
+            UnInitStat();
+            InitStat();
+            ScaleX(BoardWidth);
             BoardComponent.CurBoard = this;
             LeftBorder          = MonoSingleton<GameManager>.Instance.LeftBorder;
             RightBorder         = MonoSingleton<GameManager>.Instance.RightBorder;

@@ -6,6 +6,7 @@ using App.Scripts.Custom.Manager.Game.UI;
 using App.Scripts.Custom.Manager.Player;
 using App.Scripts.Utility;
 using MEC;
+using UnityEngine;
 
 namespace App.Scripts.Custom.Manager.Combo
 {
@@ -22,16 +23,15 @@ namespace App.Scripts.Custom.Manager.Combo
             if (GameManager.Mode == GameMode.LevelMode)
             {
                 var c = combo;
-                // Overwrites rather than taking a maximum, so this holds the latest hit streak
-                // value.
-                MonoSingleton<PlayManager>.Instance.CountHighestCombo = combo;
+                // Keeps the highest hit streak of the round.
+                MonoSingleton<PlayManager>.Instance.CountHighestCombo = Mathf.Max(MonoSingleton<PlayManager>.Instance.CountHighestCombo, combo);
 
                 MonoSingleton<UIManager>.Instance.UIComboHit.SetComboCount(combo);
                 MonoSingleton<GameManager>.Instance.AddScore(c);
             }
             else
             {
-                MonoSingleton<PlayManager>.Instance.CountHighestCombo = combo;
+                MonoSingleton<PlayManager>.Instance.CountHighestCombo = Mathf.Max(MonoSingleton<PlayManager>.Instance.CountHighestCombo, combo);
                 MonoSingleton<UIManager>.Instance.UIComboHit.SetComboCount(combo);
             }
 

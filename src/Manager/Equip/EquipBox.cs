@@ -99,6 +99,7 @@ namespace App.Scripts.Custom.Manager.Equip
                 Check(false);
 
                 EquipSlots[slotIndex] = null;
+                MonoSingleton<UIManager>.Instance.UIEquipBox.ResetImage((byte)slotIndex);
                 equip.Release();
             }
         }

@@ -36,6 +36,7 @@ namespace App.Scripts.Custom.Manager.Mobile
             abstractAdvertising.OnRewardedAdSkipped += OnRewardAdSkipped;
             abstractAdvertising.OnInterstitialAdFailedToLoad += OnInterstitialAdFailedToLoad;
             abstractAdvertising.OnRewardedAdFailedToLoad += OnRewardedAdFailedToLoad;
+            abstractAdvertising.OnRewardedAdFailedToShow += OnRewardAdSkipped;
             abstractAdvertising.InitAdvertising();
             AdvertisementEvent.Register(OnAdvertisementEvent);
         }
@@ -50,7 +51,7 @@ namespace App.Scripts.Custom.Manager.Mobile
 
         static void OnRewardedAdFailedToLoad()
         {
-            CommonUI.Instance.SetToast("Toast.InterstitialAd.FailedToLoad", 1.5f);
+            CommonUI.Instance.SetToast("Toast.RewardAd.FailedToLoad", 1.5f);
         }
 
         static void OnInterstitialAdFailedToLoad()

@@ -1,6 +1,7 @@
 using System;
 using App.Scripts.Custom.Common.Data;
 using App.Scripts.Custom.Manager.Player;
+using UnityEngine;
 
 namespace App.Scripts.Custom.Manager.Mobile
 {
@@ -16,9 +17,24 @@ namespace App.Scripts.Custom.Manager.Mobile
             PlayManager.UserMode = UserMode.TouristUser;
         }
 
+        /// <summary>
+        /// Signs in through the platform's game service; the save is keyed by the player's id.
+        /// </summary>
         public void GoogleSignIn(Action onSuccess, Action onFailure)
         {
-            
+            Social.localUser.Authenticate(success =>
+            {
+                if (success)
+                {
+                    GameData.InitSettings(Social.localUser.id);
+                    PlayManager.UserMode = UserMode.GoogleUser;
+                    onSuccess?.Invoke();
+                }
+                else
+                {
+                    onFailure?.Invoke();
+                }
+            });
         }
     }
 }

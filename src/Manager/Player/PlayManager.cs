@@ -64,12 +64,14 @@ namespace App.Scripts.Custom.Manager.Player
             SceneManager.LoadScene(SceneName.Get(changeSceneEventArgs.SceneType));
         }
 
+        private const string LeaderboardId = "leaderboard_infinite";
+
         /// <summary>
-        /// Stands in for the leaderboard upload.
+        /// Sends the endless score to the leaderboard.
         /// </summary>
         public static void ReportScore(int score)
         {
-            Debug.Log($"[Leaderboard] ReportScore {score} ({UserMode})");
+            Social.ReportScore(score, LeaderboardId, success => Debug.Log($"[Leaderboard] ReportScore {score} ({UserMode}): {success}"));
         }
 
         /// <summary>

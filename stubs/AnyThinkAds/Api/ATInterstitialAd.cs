@@ -48,14 +48,14 @@ namespace AnyThinkAds.Api
             ATSDKAPI.Log("ATInterstitialAd.setListener");
         }
 
-        /// <summary>Loads at once: onInterstitialAdLoad, or onInterstitialAdLoadFail when ATSDKAPI.FailToLoad is set.</summary>
+        /// <summary>Loads at once: onInterstitialAdLoad; when ATSDKAPI.FailToLoad is set, onInterstitialAdLoadFail after ATSDKAPI.FailDelay.</summary>
         public void loadInterstitialAd(string placementId, Dictionary<string, object> pairs)
         {
             if (ATSDKAPI.FailToLoad)
             {
                 ready.Remove(placementId);
                 ATSDKAPI.Log($"ATInterstitialAd.loadInterstitialAd {placementId} -> load failed");
-                listener?.onInterstitialAdLoadFail(placementId, "-1", "Ad load failed (ATSDKAPI.FailToLoad)");
+                ATSDKAPI.AfterFailDelay(() => listener?.onInterstitialAdLoadFail(placementId, "-1", "Ad load failed (ATSDKAPI.FailToLoad)"));
                 return;
             }
             ready.Add(placementId);

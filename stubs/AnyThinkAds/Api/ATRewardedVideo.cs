@@ -46,14 +46,14 @@ namespace AnyThinkAds.Api
             ATSDKAPI.Log("ATRewardedVideo.setListener");
         }
 
-        /// <summary>Loads at once: onRewardedVideoAdLoaded, or onRewardedVideoAdLoadFail when ATSDKAPI.FailToLoad is set.</summary>
+        /// <summary>Loads at once: onRewardedVideoAdLoaded; when ATSDKAPI.FailToLoad is set, onRewardedVideoAdLoadFail after ATSDKAPI.FailDelay.</summary>
         public void loadVideoAd(string placementId, Dictionary<string, string> pairs)
         {
             if (ATSDKAPI.FailToLoad)
             {
                 ready.Remove(placementId);
                 ATSDKAPI.Log($"ATRewardedVideo.loadVideoAd {placementId} -> load failed");
-                listener?.onRewardedVideoAdLoadFail(placementId, "-1", "Ad load failed (ATSDKAPI.FailToLoad)");
+                ATSDKAPI.AfterFailDelay(() => listener?.onRewardedVideoAdLoadFail(placementId, "-1", "Ad load failed (ATSDKAPI.FailToLoad)"));
                 return;
             }
             ready.Add(placementId);

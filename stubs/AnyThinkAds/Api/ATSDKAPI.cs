@@ -67,5 +67,22 @@ namespace AnyThinkAds.Api
         public static void showGDPRAuth() => Log("showGDPRAuth (no dialog headless)");
 
         internal static void Log(string message) => Debug.Log("[Ads] " + message);
+
+        /// <summary>How long a failed load takes to answer, in seconds of unscaled time.</summary>
+        private const float FailDelay = 1f;
+
+        /// <summary>A failed load answers after the network has tried (FailDelay), not inside the call.</summary>
+        internal static void AfterFailDelay(Action answer)
+        {
+            float remain = FailDelay;
+            void Tick()
+            {
+                remain -= Time.unscaledDeltaTime;
+                if (remain > 0) return;
+                EngineLoop.AfterUpdate -= Tick;
+                answer();
+            }
+            EngineLoop.AfterUpdate += Tick;
+        }
     }
 }

@@ -355,13 +355,14 @@ namespace UnityEngine
                 for (int i = 0; i < substeps && !body.destroyed && body.gameObject.activeInHierarchy; i++)
                 {
                     body.position += body.velocity * (dt / substeps);
-                    if (body.bodyType == RigidbodyType2D.Dynamic) Resolve(body, colliders);
+                    Resolve(body, colliders);
                 }
             }
             Contacts();
         }
 
-        // Reflects a dynamic body off the solid colliders it reaches and pushes it out of them.
+        // Reflects a dynamic body off the solid colliders it reaches and pushes it out of them; a kinematic body passes
+        // through and only its contacts are reported, as with full kinematic contacts.
         private static void Resolve(Rigidbody2D body, Collider2D[] colliders)
         {
             foreach (var own in body.GetComponentsInChildren<Collider2D>())
@@ -371,6 +372,11 @@ namespace UnityEngine
                 {
                     if (!other.Live || other.isTrigger || other.attachedRigidbody == body || Ignored(own, other)) continue;
                     if (!Overlap(own, other, out var normal, out var depth)) continue;
+                    if (body.bodyType != RigidbodyType2D.Dynamic)
+                    {
+                        if (touching.Add((own, other))) SendCollision(own, other, normal);
+                        continue;
+                    }
                     body.position += normal * depth;
                     Vector2 v = body.velocity;
                     float dot = Vector2.Dot(v, normal);

@@ -16,11 +16,12 @@ namespace App.Scripts.Custom.Manager.Board.Entity
         public override void Call(BaseBallEntity ball)
         {
             base.Call(ball);
-            ball.AddModFlat(EquipStat.Critical, 0.25f, ball);
+            // The bonus is tagged with its cancel callback, so the undo leaves the ball's own critical bonuses.
+            var callback = ACallback.Acquire<CriticalBoardPopBallCancel>();
+            ball.AddModFlat(EquipStat.Critical, 0.25f, callback);
 
             var FxCriticalBoard = GameRoot.Pool.Spawn(PoolId.FxCriticalBoard, ball.CachedTransform);
 
-            var callback = ACallback.Acquire<CriticalBoardPopBallCancel>();
             callback.FxCriticalBoard = FxCriticalBoard;
             callback.Ball = ball;
             ACallbacks.AddCallback(ball, callback);
@@ -39,7 +40,7 @@ namespace App.Scripts.Custom.Manager.Board.Entity
         private bool hasTriggered = false;
         public override void Call(BaseBoardEntity boardEntity, BaseBallEntity ball)
         {
-            Ball.RemoveMod(EquipStat.Critical, ball);
+            Ball.RemoveMod(EquipStat.Critical, this);
             GameRoot.Pool.Despawn(FxCriticalBoard);
             // Marks the undo as done so Clear does not remove the bonus twice.
             hasTriggered = true;
@@ -55,7 +56,7 @@ namespace App.Scripts.Custom.Manager.Board.Entity
             }
             else
             {
-                Ball.RemoveMod(EquipStat.Critical, Ball);
+                Ball.RemoveMod(EquipStat.Critical, this);
                 GameRoot.Pool.Despawn(FxCriticalBoard);
             }
 

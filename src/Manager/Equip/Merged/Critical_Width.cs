@@ -15,8 +15,9 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
         public override void Call(BaseBallEntity ball)
         {
             base.Call(ball);
-            ball.AddModFlat(EquipStat.Critical, 1f, ball);
+            // Tagged with its cancel callback, so the undo leaves the ball's own critical bonuses.
             var critical_WidthCancel = ACallback.Acquire<Critical_WidthCancel>();
+            ball.AddModFlat(EquipStat.Critical, 1f, critical_WidthCancel);
             critical_WidthCancel.Ball = ball;
             ball.AddCallback(critical_WidthCancel);
         }
@@ -29,7 +30,7 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
         private bool hasTriggered;
         public override void Call(BaseBoardEntity boardEntity, BaseBallEntity ball)
         {
-            Ball.RemoveMod(EquipStat.Critical, ball);
+            Ball.RemoveMod(EquipStat.Critical, this);
             hasTriggered = true;
             Ball.RemoveCallback(this);
         }
@@ -45,7 +46,7 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
             }
             else
             {
-                Ball.RemoveMod(EquipStat.Critical, Ball);
+                Ball.RemoveMod(EquipStat.Critical, this);
             }
             Ball = null;
         }

@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using App.Scripts.Custom.Common.Data;
+using App.Scripts.Custom.Manager.Statistic;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Equipment: the pieces used or caught in play, the six slots and the fifteen merges of a pair.</summary>
+    public class EquipTests : IDisposable
+    {
+        private const string StartLevel1 = "wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 2";
+
+        private readonly Player player = new Player();
+
+        private static string Slots(string screen) =>
+            string.Join(",", Regex.Matches(screen, @"EquipImage\d [^\n]*\n\s+Image \([^)]*\)( \[(\w+)\])?").Select(m => m.Groups[2].Value));
+
+        private static string Stat(string screen, string name) => Regex.Match(screen, $@"Text_{name} [^\n]*\n\s+Text [^\n""]*(""([^""]*)"")?").Groups[2].Value;
+
+        private void Own(int count) => player.Saved(() =>
+        {
+            foreach (EquipStat stat in Enum.GetValues(typeof(EquipStat))) if (stat != EquipStat.None) GameData.AddEquipCount(stat, count - 1);
+        });
+
+        /// <summary>Plays with the paddle pulled down under the ball and let go as it comes down, so each return pops.</summary>
+        private string PlayPopping(string until, float seconds)
+        {
+            string log = "";
+            float lastY = 0f;
+            bool pulled = false;
+            player.Send("click UIFireBall;wait 0.5");
+            for (float t = 0; t < seconds; t += 0.05f)
+            {
+                string screen = player.Screen();
+                log += screen;
+                if (until != null && screen.Contains(until)) break;
+                Match ball = Regex.Match(screen, @"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\) \((-?[\d.]+), (-?[\d.]+)\)");
+                string move = "";
+                if (ball.Success)
+                {
+                    string x = ball.Groups[1].Value;
+                    float y = float.Parse(ball.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
+                    if (!pulled && y > lastY && y > -1f) move = $"down {x} 40;move {x} 0;";
+                    else if (pulled && y < lastY && y < -2.4f) move = $"up {x} 0;";
+                    else if (pulled) move = $"move {x} 0;";
+                    if (move.Length > 0) pulled = !move.StartsWith("up");
+                    lastY = y;
+                }
+                player.Send(move + "wait 0.05");
+            }
+            return log + player.Quit();
+        }
+
+        [Theory]
+        [InlineData("Damage", "EquipDamage", "1")]
+        [InlineData("Size", "EquipSize", "0.1")]
+        [InlineData("Critical", "EquipCritical", "5 %")]
+        [InlineData("Width", "EquipBoardWidth", "1.1")]
+        [InlineData("Accuracy", "EquipAccuracy", "3")]
+        public void UsingAPieceRaisesItsStatAndFillsTheFirstSlot(string stat, string piece, string shown)
+        {
+            player.Launch();
+            player.Send(StartLevel1);
+            string before = player.Screen();
+            player.Send($"click Equip{stat};wait 0.5");
+            string after = player.Screen();
+            player.Quit();
+
+            Assert.Equal("", Stat(before, stat));
+            Assert.Equal(shown, Stat(after, stat));
+            Assert.Equal(piece + ",,,,,", Slots(after));
+            Assert.Matches($@"Equip{stat} [^\n]*\n\s+TextCount [^\n]*""0""", after);
+            Assert.Equal(0, player.Read(() => GameData.GetEquipCount(Enum.Parse<EquipStat>(stat))));
+        }
+
+        [Fact]
+        public void APieceDroppedByABrickIsCaughtByThePaddle()
+        {
+            player.Launch();
+            player.Send("wait 1;click ButtonInfiniteMode;click UIInfiniteLevelButton(Clone) 1;click Button;wait 2;click UIFireBall;wait 1");
+            string log = player.FollowBall("sound_play_sfx_addball", 60);
+            string screen = player.Screen();
+            player.Quit();
+
+            Assert.Contains("EquipAccuracy(Clone)", log);
+            Assert.Equal("EquipAccuracy,,,,,", Slots(screen));
+            Assert.Equal("3", Stat(screen, "Accuracy"));
+        }
+
+        [Fact]
+        public void SixSlotsFillInOrderAndASeventhPieceIsRefused()
+        {
+            Own(2);
+            player.Launch();
+            player.Send(StartLevel1 + ";click EquipSize;click EquipDamage;click EquipWidth;click EquipAccuracy;click EquipCritical;click EquipSize;wait 0.5");
+            player.Send("click EquipDamage;wait 0.5");
+            string screen = player.Screen();
+            player.Quit();
+
+            Assert.Equal("EquipSize,EquipDamage,EquipBoardWidth,EquipAccuracy,EquipCritical,EquipSize", Slots(screen));
+            Assert.Contains("\"Sorry, the equipment slots are full.\"", screen);
+            Assert.Equal(1, player.Read(() => GameData.GetEquipCount(EquipStat.Damage)));
+            Assert.Equal("0.2", Stat(screen, "Size"));
+        }
+
+        [Fact]
+        public void APieceNotOwnedIsNotUsed()
+        {
+            Own(0);
+            string screen = player.Run(StartLevel1 + ";click EquipCritical;wait 0.5;screen");
+
+            Assert.Contains("\"Sorry, you have no more of that equipment.\"", screen);
+            Assert.Equal(",,,,,", Slots(screen));
+        }
+
+        [Theory]
+        [InlineData("Damage,Damage", "FxDamage2Lightning(Clone)")]
+        [InlineData("Damage,Size", "FxDamageSizeLaser(Clone)")]
+        [InlineData("Damage,Critical", "MachineGunBullet(Clone)")]
+        [InlineData("Size,Critical", "FxEquip_SizeCritical(Clone)")]
+        [InlineData("Size,Width", "BallPenetration(Clone)")]
+        [InlineData("Size,Accuracy", "MachineGunBullet(Clone)")]
+        [InlineData("Critical,Critical", "FxEquip_Critical2(Clone)")]
+        [InlineData("Critical,Accuracy", "Missile(Clone)")]
+        [InlineData("Width,Width", "SaverBoardSprite")]
+        [InlineData("Accuracy,Accuracy", "AimingSpriteRenderer")]
+        public void EachPairShowsItsAbilityInPlay(string pair, string shown)
+        {
+            Own(2);
+            player.Launch();
+            player.Send(StartLevel1 + string.Concat(pair.Split(',').Select(p => $";click Equip{p}")));
+            string log = PlayPopping(shown, 15);
+
+            Assert.Contains(shown, log);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        /// <summary>The pairs that change the ball popped from the paddle: its first brick hit shows it.</summary>
+        [Theory]
+        [InlineData("Critical,Width", @"FxCritical\(Clone\)")]
+        [InlineData("Damage,Width", @"UIDamageText\(Clone\) [^\n]*\n\s+Text [^\n]*""4""")]
+        public void EachPopPairChangesTheBall(string pair, string shown)
+        {
+            Own(2);
+            player.Launch();
+            player.Send(StartLevel1 + string.Concat(pair.Split(',').Select(p => $";click Equip{p}")));
+            string log = PlayPopping(null, 3);
+
+            Assert.Matches(shown, log);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
+        public void TheSlotsAndIconsClearWhenTheLevelEnds()
+        {
+            player.Launch();
+            player.Send(StartLevel1 + ";click EquipDamage;click EquipCritical;click UIFireBall;wait 1");
+            string log = player.FollowBall("All Clear", 120);
+            string screen = player.Screen();
+            player.Quit();
+
+            Assert.Contains("EquipDamage,EquipCritical,,,,", Slots(log));
+            Assert.Equal(",,,,,", Slots(screen));
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        public void Dispose() => player.Dispose();
+    }
+}

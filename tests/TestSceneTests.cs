@@ -1,0 +1,22 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The developers' test scene.</summary>
+    public class TestSceneTests
+    {
+        [Fact]
+        public void TheTestPaddleFollowsTheFingerIsPushedDownAndPopsBack()
+        {
+            using var player = new Player();
+            string log = player.Run("down 0 0;move 1 -40;wait 0.3;screen;up 1 -40;wait 1;screen", "Test");
+
+            var at = Regex.Matches(log, @"TestMove \((-?[\d.]+), (-?[\d.]+)\)");
+            Assert.Equal(2, at.Count);
+            Assert.True(float.Parse(at[0].Groups[1].Value) > 0.9f);
+            Assert.Equal("-0.20", at[0].Groups[2].Value);
+            Assert.Equal("0.00", at[1].Groups[2].Value);
+        }
+    }
+}
