@@ -54,6 +54,26 @@ namespace Tests
             Assert.True(screens.Max(s => s.hp) >= 2);
         }
 
+        [Fact]
+        public void ASecondRunInTheSameProgramStartsWithEverySlotFree()
+        {
+            player.Launch();
+            player.Send(Start(1));
+            string first = player.FollowBall("PopupContinue", 200);
+            player.Send("click ButtonReturn;wait 1;" + Start(1).Substring("wait 1;".Length) + ";wait 12");
+            string second = player.Screen();
+            player.Quit();
+
+            // The bricks that stood when the first run ended had their slots; the second run may use them again.
+            string end = first.Substring(first.LastIndexOf("--- screen: Play", StringComparison.Ordinal));
+            var taken = Bricks(end);
+            Assert.Equal(41, taken.Length);
+            Assert.Contains(Bricks(second), taken.Contains);
+            Assert.DoesNotContain("Exception", first + second);
+        }
+
+        private static string[] Bricks(string screen) => Regex.Matches(screen, @"Rect\(Clone\) (\([^)]*\))").Select(m => m.Groups[1].Value).ToArray();
+
         public void Dispose() => player.Dispose();
     }
 }
