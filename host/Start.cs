@@ -129,7 +129,18 @@ namespace Host
             GameObject go = Find(name, true, n);
             var handlers = go.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0) throw new ArgumentException($"{name} has no button");
-            foreach (var h in handlers) h.OnPointerClick(new PointerEventData { position = go.transform.position, clickTime = Time.unscaledTime });
+            foreach (var h in handlers)
+            {
+                // As Unity's event system: an exception in a click handler is logged and the loop goes on.
+                try
+                {
+                    h.OnPointerClick(new PointerEventData { position = go.transform.position, clickTime = Time.unscaledTime });
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         /// <summary>What an inspector button or context menu does in the editor.</summary>
@@ -170,7 +181,7 @@ namespace Host
             return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Every active object as an indented tree with its position and the text (image or line) it shows.</summary>
+        /// <summary>Every active object as an indented tree with its position and the text (input, dropdown choice, image or line) it shows.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
@@ -186,6 +197,10 @@ namespace Host
             sb.Append(' ', depth * 2).Append(t.name).Append(string.Format(CultureInfo.InvariantCulture, " ({0:F2}, {1:F2})", p.x, p.y));
             var text = t.GetComponent<TMP_Text>();
             if (text != null && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            var input = t.GetComponent<TMP_InputField>();
+            if (input != null && input.text.Length > 0) sb.Append(" \"").Append(input.text).Append('"');
+            var dropdown = t.GetComponent<TMP_Dropdown>();
+            if (dropdown != null && dropdown.value < dropdown.options.Count) sb.Append(" <").Append(dropdown.options[dropdown.value].text).Append('>');
             var image = t.GetComponent<UnityEngine.UI.Image>();
             if (image != null && image.sprite != null) sb.Append(" [").Append(image.sprite.name).Append(']');
             var line = t.GetComponent<LineRenderer>();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using App.Scripts.Custom.Common.Data;
@@ -12,7 +13,7 @@ namespace Tests
     {
         private const string StartLevel1 = "wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 2";
 
-        private readonly Player player = new Player();
+        private Player player = new Player();
 
         private static string Slots(string screen) =>
             string.Join(",", Regex.Matches(screen, @"EquipImage\d [^\n]*\n\s+Image \([^)]*\)( \[(\w+)\])?").Select(m => m.Groups[2].Value));
@@ -24,33 +25,32 @@ namespace Tests
             foreach (EquipStat stat in Enum.GetValues(typeof(EquipStat))) if (stat != EquipStat.None) GameData.AddEquipCount(stat, count - 1);
         });
 
-        /// <summary>Plays with the paddle pulled down under the ball and let go as it comes down, so each return pops.</summary>
+        /// <summary>Plays with the paddle under the ball, pulled down as the ball rises and let go as it comes
+        /// down, so each return pops; stops once a screen matches the pattern until.</summary>
         private string PlayPopping(string until, float seconds)
         {
-            string log = "";
             float lastY = 0f;
             bool pulled = false;
-            player.Send("click UIFireBall;wait 0.5");
-            for (float t = 0; t < seconds; t += 0.05f)
+            player.Send("click UIFireBall;wait 0.5;down 0 -3.2");
+            for (float t = 0; t < seconds; t += 0.025f)
             {
                 string screen = player.Screen();
-                log += screen;
-                if (until != null && screen.Contains(until)) break;
+                if (until != null && Regex.IsMatch(screen, until)) break;
                 Match ball = Regex.Match(screen, @"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\) \((-?[\d.]+), (-?[\d.]+)\)");
                 string move = "";
                 if (ball.Success)
                 {
                     string x = ball.Groups[1].Value;
-                    float y = float.Parse(ball.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture);
-                    if (!pulled && y > lastY && y > -1f) move = $"down {x} 40;move {x} 0;";
-                    else if (pulled && y < lastY && y < -2.4f) move = $"up {x} 0;";
-                    else if (pulled) move = $"move {x} 0;";
-                    if (move.Length > 0) pulled = !move.StartsWith("up");
+                    float y = float.Parse(ball.Groups[2].Value, CultureInfo.InvariantCulture);
+                    if (!pulled && y > lastY && y > -1.5f) move = $"up {x} -3.2;down {x} 40;move {x} 0;";
+                    else if (pulled && y < lastY && y < -2.5f) move = $"up {x} 0;down {x} -3.2;";
+                    else move = $"move {x} {(pulled ? "0" : "-3.2")};";
+                    if (move.StartsWith("up")) pulled = !pulled;
                     lastY = y;
                 }
-                player.Send(move + "wait 0.05");
+                player.Send(move + "wait 0.025");
             }
-            return log + player.Quit();
+            return player.Quit();
         }
 
         [Theory]
@@ -131,7 +131,7 @@ namespace Tests
             Own(2);
             player.Launch();
             player.Send(StartLevel1 + string.Concat(pair.Split(',').Select(p => $";click Equip{p}")));
-            string log = PlayPopping(shown, 15);
+            string log = PlayPopping(Regex.Escape(shown), 15);
 
             Assert.Contains(shown, log);
             Assert.DoesNotContain("Exception", log);
@@ -150,6 +150,42 @@ namespace Tests
 
             Assert.Matches(shown, log);
             Assert.DoesNotContain("Exception", log);
+        }
+
+        /// <summary>The pairs that steer the ball: its path leaves the one played with the accuracy piece refused, rising
+        /// toward a brick (Damage) or falling toward the paddle (Width).</summary>
+        [Theory]
+        [InlineData("Damage", true)]
+        [InlineData("Width", false)]
+        public void EachSteeringPairBendsThePath(string piece, bool rising)
+        {
+            string[] Path(int accuracy)
+            {
+                player.Dispose();
+                player = new Player();
+                Own(2);
+                player.Saved(() => GameData.AddEquipCount(EquipStat.Accuracy, accuracy - 2));
+                player.Launch();
+                player.Send(StartLevel1 + $";click Equip{piece};click EquipAccuracy");
+                return Regex.Split(PlayPopping(null, 5), "--- screen:")
+                    .Select(s => Regex.Match(s, @"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\) \(([^)]*)\)").Groups[1].Value).ToArray();
+            }
+            string[] bent = Path(2), straight = Path(0);
+            int i = Enumerable.Range(0, Math.Min(bent.Length, straight.Length)).First(k => bent[k] != straight[k]);
+            float Y(string at) => float.Parse(at.Split(", ")[1], CultureInfo.InvariantCulture);
+
+            Assert.Equal(rising, Y(bent[i]) > Y(bent[i - 1]));
+        }
+
+        [Fact]
+        public void TwoSizePiecesGiveAnExtraBallOnABrokenBrick()
+        {
+            Own(2);
+            player.Launch();
+            player.Send(StartLevel1 + ";click EquipSize;click EquipSize");
+            string log = PlayPopping(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)[^\n]*\n(\s{6}[^\n]*\n)*\s{4}\w+\(Clone\)", 12);
+
+            Assert.Matches(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)[^\n]*\n(\s{6}[^\n]*\n)*\s{4}\w+\(Clone\)", log);
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Host
             PlayScene.Register();
             PoolsScene.Register();
             TestScene.Register();
+            LevelMakerScene.Register();
             ResultScene.Register();
         }
 

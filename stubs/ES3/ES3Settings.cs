@@ -15,7 +15,11 @@ public class ES3Settings
         this.path = path;
     }
 
-    /// <summary>The file's full path on this machine (a Windows drive path is taken as relative to persistentDataPath).</summary>
+    /// <summary>
+    /// The file's full path on this machine. A Windows drive path is the editing machine's: its part from an Assets
+    /// folder on is taken in this project's Application.dataPath (the editor's level folder), the rest as relative
+    /// to persistentDataPath.
+    /// </summary>
     public string FullPath
     {
         get
@@ -24,7 +28,12 @@ public class ES3Settings
             if (Path.DirectorySeparatorChar != '\\')
             {
                 p = p.Replace('\\', '/');
-                if (p.Length >= 2 && p[1] == ':' && char.IsLetter(p[0])) p = p.Substring(2).TrimStart('/');
+                if (p.Length >= 2 && p[1] == ':' && char.IsLetter(p[0]))
+                {
+                    p = p.Substring(2).TrimStart('/');
+                    int assets = ("/" + p).IndexOf("/Assets/", System.StringComparison.Ordinal);
+                    if (assets >= 0) return Path.Combine(Application.dataPath, p.Substring(assets + "Assets/".Length));
+                }
             }
             return Path.IsPathRooted(p) ? p : Path.Combine(Application.persistentDataPath, p);
         }

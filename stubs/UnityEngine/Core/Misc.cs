@@ -67,6 +67,10 @@ namespace UnityEngine
         Escape = 27,
         Space = 32,
         Delete = 127,
+        E = 101,
+        Q = 113,
+        X = 120,
+        Z = 122,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
@@ -85,6 +89,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+
+        /// <summary>Held: the start's key press holds a key for its one frame.</summary>
+        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
 
         /// <summary>The start's device commands: a finger or mouse at a screen point.</summary>
         public static void SetMouse(Vector3 position, bool? pressed)

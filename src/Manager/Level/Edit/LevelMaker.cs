@@ -137,6 +137,34 @@ namespace App.Scripts.Custom.Manager.Level.Edit
             DropDownShape.AddOptions(BrickShapeOptions);
         }
 
+        /// <summary>
+        /// A click on a slot toggles its highlight; the arrow keys move, Q and E rotate, Z and X
+        /// scale the highlighted slots.
+        /// </summary>
+        private void Update()
+        {
+            if (UnityEngine.Input.GetMouseButtonDown(0))
+            {
+                var brickSlot = GetBrickSlot();
+                if (brickSlot != null)
+                {
+                    if (SelectedBrickSlots.Contains(brickSlot)) RemoveSelectBrick(brickSlot);
+                    else AddSelectBrick(brickSlot);
+                }
+            }
+
+            var dir = Vector2.zero;
+            if (UnityEngine.Input.GetKey(KeyCode.UpArrow)) dir += Vector2.up;
+            if (UnityEngine.Input.GetKey(KeyCode.DownArrow)) dir += Vector2.down;
+            if (UnityEngine.Input.GetKey(KeyCode.LeftArrow)) dir += Vector2.left;
+            if (UnityEngine.Input.GetKey(KeyCode.RightArrow)) dir += Vector2.right;
+            if (dir != Vector2.zero) Move(dir);
+            if (UnityEngine.Input.GetKey(KeyCode.Q)) Rotate(false);
+            if (UnityEngine.Input.GetKey(KeyCode.E)) Rotate(true);
+            if (UnityEngine.Input.GetKey(KeyCode.X)) Scale(true);
+            if (UnityEngine.Input.GetKey(KeyCode.Z)) Scale(false);
+        }
+
         private void RemoveSelectBrick(BrickSlot brickSlot)
         {
             brickSlot.SetBorderColor(Color.white);
@@ -330,7 +358,7 @@ namespace App.Scripts.Custom.Manager.Level.Edit
                 curlevelConfig.BrickConfigs = brickConfigs;
                 es3Settings.path = GetLevelConfigFilename(realLevel);
                 ES3.Save(KeyLevelConfig, curlevelConfig, es3Settings);
-                print(new RichText($"Save Level[{LevelNumber}] [{KeyLevelConfig}] = [{curlevelConfig}]",
+                print(new RichText($"Save Level[{realLevel}] [{KeyLevelConfig}] = [{curlevelConfig}]",
                     Color.green));
             }
         }
