@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -48,7 +49,8 @@ namespace Host
         /// <summary>Runs one command; false on quit.</summary>
         public bool Execute(string line)
         {
-            string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            // Words split at spaces; one in double quotes may hold spaces.
+            string[] words = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
             if (words.Length == 0 || words[0].StartsWith("#")) return true;
             try
             {

@@ -45,7 +45,7 @@ namespace Tests
             string play = player.Run(ConfirmLevel1 + ";click Button;wait 2;click UIFireBall;wait 22;click ButtonContinueAd;wait 1;screen");
 
             Assert.Contains("TextToast (0.00, 0.00) \"The reward video is not ready yet.\"", notReady);
-            Assert.Contains("TextToast (0.00, 0.00) \"The reward video failed to load.\"", failed);
+            Assert.Contains("TextToast (0.00, 0.00) \"The ad failed to load.\"", failed);
             Assert.DoesNotContain("[Scene] Loading", log);
             Assert.Equal(0, energy);
             Assert.Contains("3/3", skins);

@@ -71,6 +71,32 @@ namespace Tests
             Assert.NotEqual(BallAt(later), BallAt(resumed));
             Assert.Contains("PopupPause", back);
             Assert.StartsWith("--- screen: Home", home.Substring(home.IndexOf("--- screen", StringComparison.Ordinal)));
+            // Home shows the coins and gems bar that the Play scene hid.
+            Assert.Contains("UIWealth", home);
+        }
+
+        [Fact]
+        public void ARoundLostDuringAHitStreakGoesOnToResultAndHome()
+        {
+            player.Saved(() => GameData.FinishLevel(1, 3));
+            player.Launch();
+            // Level 2's first shot sets off long streaks of hits; the paddle kept away from the ball lets it fall
+            // while one runs (its 2 s timer stops with the game under the continue popup).
+            player.Send("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 2;click Button;wait 2;click UIFireBall;down 0 -3.2");
+            string lost = "";
+            for (int i = 0; i < 300 && !lost.Contains("PopupContinue"); i++)
+            {
+                Match ball = Regex.Match(lost, @"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\) \((-?[\d.]+)");
+                player.Send((ball.Success ? $"move {(ball.Groups[1].Value.StartsWith("-") ? 3 : -3)} -3.2;" : "") + "wait 0.1");
+                lost = player.Screen();
+            }
+            player.Send("click ButtonNoThanks;wait 3;click ButtonReturn;wait 2");
+            string home = player.Screen();
+            player.Quit();
+
+            Assert.Contains("PopupContinue", lost);
+            Assert.StartsWith("--- screen: Home", home.Substring(home.IndexOf("--- screen", StringComparison.Ordinal)));
+            Assert.DoesNotContain("Exception", home);
         }
 
         private static string BallAt(string screen) =>

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -53,13 +52,8 @@ namespace Tests
             player.Launch();
             Environment.SetEnvironmentVariable("I2_LOCALIZATION_URL", null);
 
-            player.Send("wait 1;call GameRoot Localize Remote/Greeting;call GameRoot LoadURL");
-            for (int i = 0; i < 100 && !player.Screen().Contains("Hi, there"); i++)
-            {
-                Thread.Sleep(20);
-                player.Send("wait 0.1;call GameRoot Localize Remote/Greeting");
-            }
-            player.Send("call GameRoot Localize Toast.NotEnoughGem");
+            // The answer comes within the simulated frames: the same in every run.
+            player.Send("wait 1;call GameRoot Localize Remote/Greeting;call GameRoot LoadURL;wait 0.1;call GameRoot Localize Remote/Greeting;call GameRoot Localize Toast.NotEnoughGem");
             string log = player.Quit();
 
             int merged = log.IndexOf("\nHi, there\n", StringComparison.Ordinal);

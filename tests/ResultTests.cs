@@ -54,6 +54,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ASecondClearedRoundInOneLaunchIsPaidForItsOwnCounts()
+        {
+            using var player = new Player();
+            player.Launch();
+            player.Send(StartLevel1);
+            player.FollowBall("screen: Result", 120);
+            player.Send("wait 4;click ButtonClaim;wait 2;click UILevelButton(Clone) 1;click Button;wait 2;click UIFireBall");
+            player.FollowBall("screen: Result", 120);
+            player.Send("wait 4");
+            string result = Last(player.Screen());
+            player.Quit();
+
+            // The rule of the first test, with this round's one clear and its own lucky bonuses.
+            int score = Number(result, "TextScore");
+            int exp = Number(result, "TextDeltaExp");
+            int lucky = (exp - (int)(0.01f * score + 30f)) / 5;
+            Assert.Equal(exp, (int)(0.01f * score + 5f * lucky + 20f + 10f));
+            Assert.Contains($"\"+{(int)(0.02f * score + 10f * lucky + 50f + 20f)}\"", result);
+        }
+
+        [Fact]
         public void AFailedLevelShowsItsScoreAndTheFailRibbonAndReturnsHome()
         {
             using var player = new Player();

@@ -18,5 +18,14 @@ namespace Tests
             Assert.Equal("-0.20", at[0].Groups[2].Value);
             Assert.Equal("0.00", at[1].Groups[2].Value);
         }
+
+        [Fact]
+        public void AClickPrintsTheThreeTermsInTheLanguageSetByItsI2Name()
+        {
+            using var player = new Player();
+            string log = player.Run("tap 0 0;call TestLocalization SetLanguage \"Chinese (Simplified)\";tap 0 0;call TestLocalization SetLanguage Klingon;tap 0 0", "Test");
+
+            Assert.Matches("\nHello\n[^\n]+\n[^\n]+\n(dir=[^\n]*\n)*你好\n关闭\n请稍候……\n(dir=[^\n]*\n)*你好\n", log);
+        }
     }
 }

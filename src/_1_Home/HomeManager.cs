@@ -38,6 +38,8 @@ namespace App.Scripts.Custom._1_Home
             ButtonBallSkin.onClick.AddListener(ClickBallSkin);
 
             PopupBuy.UIReset();
+            // The Play and Result scenes hide the coins and gems bar; Home shows it.
+            CommonUI.Instance.UIWealth.Show();
 
             // Back from a round, the panel of the mode just played opens again.
             if (PlayManager.Instance.IsPlayToHome)

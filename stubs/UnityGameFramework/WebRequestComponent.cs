@@ -1,6 +1,7 @@
 // Stand-in for UnityGameFramework's WebRequestComponent (outside library, not served by NuGet): GET requests whose results come back as events.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -12,15 +13,17 @@ namespace UnityGameFramework.Runtime
     /// <summary>
     /// AddWebRequest fetches an http(s) URI with HttpClient, or reads a file:// URI or a file path
     /// (an asset path "Assets/..." from the folder that holds Assets/), off the player loop. This
-    /// component's Update then fires WebRequestSuccessEventArgs or WebRequestFailureEventArgs
-    /// through the EventComponent on its object or else the first one in the scene. A request still
-    /// running when this component is destroyed reports nothing.
+    /// component's next Update waits for the requests started before it, so that each answer comes
+    /// in the same simulated frame in every run, and fires WebRequestSuccessEventArgs or
+    /// WebRequestFailureEventArgs through the EventComponent on its object or else the first one in
+    /// the scene. A request still running when this component is destroyed reports nothing.
     /// </summary>
     public class WebRequestComponent : GameFrameworkComponent
     {
         private static readonly HttpClient httpClient = new HttpClient();
         private readonly ConcurrentQueue<(int serialId, string uri, object userData, byte[] bytes, string error)> finished =
             new ConcurrentQueue<(int, string, object, byte[], string)>();
+        private readonly List<Task> running = new List<Task>();
         private int serialId;
 
         /// <summary>Starts the request and returns its serial id (SerialId of the result event).</summary>
@@ -31,7 +34,7 @@ namespace UnityGameFramework.Runtime
             string local = Uri.TryCreate(webRequestUri, UriKind.Absolute, out Uri uri) && uri.IsFile ? uri.LocalPath
                 : uri != null && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) ? null
                 : ResourceComponent.ResolvePath(webRequestUri);
-            Task.Run(async () =>
+            running.Add(Task.Run(async () =>
             {
                 try
                 {
@@ -42,7 +45,7 @@ namespace UnityGameFramework.Runtime
                 {
                     finished.Enqueue((id, webRequestUri, userData, null, e.Message));
                 }
-            });
+            }));
             return id;
         }
 
@@ -57,6 +60,8 @@ namespace UnityGameFramework.Runtime
 
         private void Update()
         {
+            Task.WaitAll(running.ToArray());
+            running.Clear();
             while (finished.TryDequeue(out var result))
             {
                 EventComponent events = GetComponent<EventComponent>() ?? FindObjectOfType<EventComponent>();

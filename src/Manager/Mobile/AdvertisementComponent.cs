@@ -51,7 +51,7 @@ namespace App.Scripts.Custom.Manager.Mobile
 
         static void OnRewardedAdFailedToLoad()
         {
-            CommonUI.Instance.SetToast("Toast.RewardAd.FailedToLoad", 1.5f);
+            CommonUI.Instance.SetToast("Toast.InterstitialAd.FailedToLoad", 1.5f);
         }
 
         static void OnInterstitialAdFailedToLoad()

@@ -61,6 +61,11 @@ namespace App.Scripts.Custom.Manager.Player
         private void OnChangeScene(object sender, GameEventArgs e)
         {
             var changeSceneEventArgs = (ChangeSceneEventArgs)e;
+            if (changeSceneEventArgs.SceneType == SceneType.Play)
+            {
+                // Each round counts from 0.
+                CountBreakBrick = CountLuckyBonus = CountAllClear = CountHighestCombo = 0;
+            }
             SceneManager.LoadScene(SceneName.Get(changeSceneEventArgs.SceneType));
         }
 

@@ -6,8 +6,8 @@ namespace App.Scripts.Custom.Manager.Timer
 {
     /// <summary>
     /// Calls back once the duration has passed, on scaled time (it stops while the game is paused)
-    /// or real time; a looped timer starts again each time. Timers tick after each frame's Update
-    /// and are all dropped when the engine resets.
+    /// or real time; a looped timer starts again each time. Timers tick after each frame's Update,
+    /// belong to the scene that started them and are all dropped when it is unloaded or the engine resets.
     /// </summary>
     public class Timer
     {
@@ -31,6 +31,7 @@ namespace App.Scripts.Custom.Manager.Timer
         {
             EngineLoop.AfterUpdate += UpdateAllTimers;
             EngineLoop.Resetting += Timers.Clear;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded += _ => Timers.Clear();
         }
 
         /// <summary>
@@ -101,9 +102,18 @@ namespace App.Scripts.Custom.Manager.Timer
         {
             foreach (var timer in Timers.ToArray())
             {
-                if (!timer.IsDone)
+                if (timer.IsDone)
+                {
+                    continue;
+                }
+
+                try
                 {
                     timer.Update();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
                 }
             }
         }

@@ -18,6 +18,9 @@ namespace UnityEngine.SceneManagement
         private static string pending;
         private static Scene active;
 
+        /// <summary>Sent after the objects of the scene left behind are destroyed.</summary>
+        public static event Events.UnityAction<Scene> sceneUnloaded;
+
         /// <summary>The start registers the builder of each scene, as the editor holds its scene files.</summary>
         public static void Register(string sceneName, Action build) => builders[sceneName] = build;
 
@@ -39,6 +42,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (!go.dontDestroyOnLoad) EngineLoop.DestroyNow(go);
             }
+            if (active.IsValid()) sceneUnloaded?.Invoke(active);
             active = new Scene { name = sceneName };
             Debug.Log($"[Scene] {sceneName}");
             builders[sceneName]();

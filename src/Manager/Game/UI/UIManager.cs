@@ -35,7 +35,6 @@ namespace App.Scripts.Custom.Manager.Game.UI
         public ScoreBar ScoreBar;
         public InfiniteProgressBar InfiniteProgressBar;
         public InfiniteBar InfiniteBar;
-        private bool isScoreAnim;
 
 
         [Header("Combo")] [Space(20)] public ComboEffectText ComboEffectText;
@@ -168,7 +167,7 @@ namespace App.Scripts.Custom.Manager.Game.UI
         /// </summary>
         private IEnumerator<float> ScoreAnimCo(int num)
         {
-            isScoreAnim = true;
+            bool isScoreAnim = true;
 
             int score = LevelComponent.LevelScore;
             int bScore = score - num;
@@ -179,13 +178,15 @@ namespace App.Scripts.Custom.Manager.Game.UI
                 isScoreAnim = false;
             });
 
-            // isScoreAnim is shared, so a newer call's tween finishing also ends older loops.
+            // Each call ends with its own tween; a newer call, started later, writes after it each frame.
             while (isScoreAnim)
             {
                 textScore.text = AppUtility.ChangeThousandsSeparator(score);
                 // MEC treats NegativeInfinity as waiting one frame.
                 yield return float.NegativeInfinity;
             }
+
+            textScore.text = AppUtility.ChangeThousandsSeparator(score);
         }
 
         private void Update()
