@@ -110,8 +110,10 @@ namespace Host
 
         private static Vector3 Point(string[] words) => new Vector3(Number(words[1]), Number(words[2]), 0f);
 
+        /// <summary>A finger at a world point reaches the mouse and Lean.Touch in screen pixels, through the camera.</summary>
         private static void Finger(Vector3 point, bool? pressed)
         {
+            if (Camera.main is Camera camera) point = camera.WorldToScreenPoint(point);
             Input.SetMouse(point, pressed);
             Touch.Feed(point, pressed);
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using App.Scripts.Custom.Common.Data;
 using App.Scripts.Custom.Manager.Statistic;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -42,9 +43,9 @@ namespace Tests
                 {
                     string x = ball.Groups[1].Value;
                     float y = float.Parse(ball.Groups[2].Value, CultureInfo.InvariantCulture);
-                    if (!pulled && y > lastY && y > -1.5f) move = $"up {x} -3.2;down {x} 40;move {x} 0;";
-                    else if (pulled && y < lastY && y < -2.5f) move = $"up {x} 0;down {x} -3.2;";
-                    else move = $"move {x} {(pulled ? "0" : "-3.2")};";
+                    if (!pulled && y > lastY && y > -1.5f) move = $"up {x} -3.2;down {x} -3.2;move {x} -3.5;";
+                    else if (pulled && y < lastY && y < -2.5f) move = $"up {x} -3.5;down {x} -3.2;";
+                    else move = $"move {x} {(pulled ? "-3.5" : "-3.2")};";
                     if (move.StartsWith("up")) pulled = !pulled;
                     lastY = y;
                 }
@@ -137,6 +138,29 @@ namespace Tests
             Assert.DoesNotContain("Exception", log);
         }
 
+        /// <summary>Two accuracy pieces: the aiming mark follows a drag on it, and a pop sends the ball at the mark.</summary>
+        [Fact]
+        public void TheAimingMarkFollowsADragAndAPopSendsTheBallAtIt()
+        {
+            Own(2);
+            player.Launch();
+            player.Send(StartLevel1 + ";click EquipAccuracy;click EquipAccuracy;down 0 2;move -1 2.5;move -2 3;up -2 3");
+            string moved = player.Screen();
+            var screens = Regex.Split(PlayPopping(null, 8), "--- screen:");
+            int pop = Array.FindIndex(screens, s => s.Contains("FxBoardPop(Clone)"));
+            Vector2 At(string pattern, string screen)
+            {
+                Match m = Regex.Match(screen, pattern + @" \((-?[\d.]+), (-?[\d.]+)\)");
+                return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            }
+            Vector2 from = At(@"FxBoardPop\(Clone\)", screens[pop]), to = At(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)", screens[pop + 1]);
+
+            Assert.Contains("AimingReticle (-2.00, 3.00)", moved);
+            Assert.True(pop > 0);
+            // The ball leaves the paddle along the line to the mark.
+            Assert.InRange(Vector2.Angle(to - from, new Vector2(-2f, 3f) - from), 0f, 3f);
+        }
+
         /// <summary>The pairs that change the ball popped from the paddle: its first brick hit shows it.</summary>
         [Theory]
         [InlineData("Critical,Width", @"FxCritical\(Clone\)")]
@@ -182,8 +206,9 @@ namespace Tests
         {
             Own(2);
             player.Launch();
-            player.Send(StartLevel1 + ";click EquipSize;click EquipSize");
-            string log = PlayPopping(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)[^\n]*\n(\s{6}[^\n]*\n)*\s{4}\w+\(Clone\)", 12);
+            // A run where the 20 % chance shows among level 1's few bricks.
+            player.Send(StartLevel1 + ";click EquipSize;click EquipSize;wait 0.5");
+            string log = PlayPopping(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)[^\n]*\n(\s{6}[^\n]*\n)*\s{4}\w+\(Clone\)", 30);
 
             Assert.Matches(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)[^\n]*\n(\s{6}[^\n]*\n)*\s{4}\w+\(Clone\)", log);
         }

@@ -41,7 +41,7 @@ namespace Tests
                     string x = m.Groups[2].Value;
                     float y = float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture);
                     player.Send($"move {x} -3.2");
-                    if (y < lastY && y < -1.6f && y > -2.6f) player.Send($"move {x} -40;up {x} -40;down {x} -3.2;{probe.Replace("BALL", m.Groups[1].Value)}");
+                    if (y < lastY && y < -1.6f && y > -2.6f) player.Send($"move {x} -3.5;up {x} -3.5;down {x} -3.2;{probe.Replace("BALL", m.Groups[1].Value)}");
                     lastY = y;
                 }
                 player.Send("wait 0.1");
@@ -71,7 +71,7 @@ namespace Tests
         [Fact]
         public void TheGemBallAddsAGemForADestroyedBrick()
         {
-            Assert.Contains("PlayEffect sound_common_sfx_gem", Play(6, 5, "sfx_gem", 40, 3));
+            Assert.Contains("PlayEffect sound_common_sfx_gem", Play(6, 1, "sfx_gem", 80, 3));
             Assert.Equal(5 + 1, player.Read(() => GameData.Gem));
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using App.Scripts.Custom.Common.Data;
@@ -16,6 +17,10 @@ namespace Tests
         private static int[] Numbers(string screen, string name) =>
             Regex.Matches(screen, name + @"\d? \([^)]*\) ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
+        private static (float x, float y)[] Points(string screen, string name) =>
+            Regex.Matches(screen, name + @" \((-?[\d.]+), (-?[\d.]+)\)")
+                .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
+
         [Fact]
         public void FollowingTheBallClearsLevel1AndSavesItsStars()
         {
@@ -31,6 +36,15 @@ namespace Tests
             Assert.DoesNotContain("Exception", log);
             // The score rule: per brick 10 and its hp, raised by 1.2 and 1.3, then 1.4 and 1.6.
             Assert.Equal(new[] { 103, 124, 146 }, Numbers(start, "TextCriteria"));
+            // Each brick's health label (the metal one has none) sits on it (the moving one a frame behind), and the star marks stand along the
+            // bar in the order of their criteria.
+            var bricks = Points(start, @"Rect\(Clone\)");
+            var labels = Points(start, "TextHealth");
+            Assert.Equal(bricks.Length - 1, labels.Length);
+            Assert.All(labels, l => Assert.Contains(bricks, b => Math.Abs(b.x - l.x) < 0.1f && Math.Abs(b.y - l.y) < 0.1f));
+            float[] marks = Points(start, @"Star\d").Select(p => p.x).ToArray();
+            Assert.Equal(3, marks.Distinct().Count());
+            Assert.Equal(marks.OrderBy(x => x), marks);
             int score = Numbers(log, "TextScore").Last();
             Assert.True(score > 0);
             int stars = player.Read(() => GameData.CountLevelStar(1));

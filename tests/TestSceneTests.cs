@@ -10,7 +10,7 @@ namespace Tests
         public void TheTestPaddleFollowsTheFingerIsPushedDownAndPopsBack()
         {
             using var player = new Player();
-            string log = player.Run("down 0 0;move 1 -40;wait 0.3;screen;up 1 -40;wait 1;screen", "Test");
+            string log = player.Run("down 0 0;move 1 -0.3;wait 0.3;screen;up 1 -0.3;wait 1;screen", "Test");
 
             var at = Regex.Matches(log, @"TestMove \((-?[\d.]+), (-?[\d.]+)\)");
             Assert.Equal(2, at.Count);

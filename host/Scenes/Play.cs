@@ -22,7 +22,7 @@ namespace Host
         {
             SceneManager.Register("Play", () =>
             {
-                Scenes.Camera();
+                var camera = Scenes.Camera();
                 var game = Build.Root("GameManager").AddComponent<GameManager>();
                 game.LeftBorder = Border("LeftBorder", game.transform, BorderType.Left, -2.8f, 0f, 0.1f, 12f);
                 game.RightBorder = Border("RightBorder", game.transform, BorderType.Right, 2.8f, 0f, 0.1f, 12f);
@@ -70,11 +70,16 @@ namespace Host
                 Transform t = ui.transform;
                 m.UICanvas = ui.AddComponent<Canvas>();
                 m.UIBrickHealthParent = Build.Obj("UIBrickHealthParent", t).transform;
+                // The labels are placed in screen pixels from the centre: this scale turns them back into units.
+                m.UIBrickHealthParent.localScale = Vector3.one * (2f * camera.orthographicSize / camera.pixelHeight);
                 m.UIComboParent = Build.Obj("UIComboParent", t, 0f, 2f).transform;
                 m.textScore = Build.Text("TextScore", t, "0", 0f, 8f);
                 m.ScoreBar = Build.Child<ScoreBar>("ScoreBar", t, 0f, 7f);
-                Build.Set(m.ScoreBar, "ScoreBars", Build.Child<Slider>("ScoreSlider", m.ScoreBar.transform));
-                Build.Set(m.ScoreBar, "Pointer", Build.Obj("Pointer", m.ScoreBar.transform).transform);
+                var scoreSlider = Build.Child<Slider>("ScoreSlider", m.ScoreBar.transform);
+                scoreSlider.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(4f, 0.2f);
+                scoreSlider.handleRect = Build.Obj("Pointer", scoreSlider.transform).AddComponent<RectTransform>();
+                Build.Set(m.ScoreBar, "ScoreBars", scoreSlider);
+                Build.Set(m.ScoreBar, "Pointer", scoreSlider.handleRect);
                 for (int i = 1; i <= 3; i++)
                 {
                     var star = Build.Child<Image>($"Star{i}", m.ScoreBar.transform);

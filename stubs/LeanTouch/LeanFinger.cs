@@ -35,7 +35,7 @@ namespace Lean.Touch
         /// <summary>True when the finger is over a UI element now (asked through LeanTouch.GuiHitTest).</summary>
         public bool IsOverGui => LeanTouch.IsPointOverGui(ScreenPosition);
 
-        /// <summary>The world point under the finger at the given distance from the camera (screen maps to world one to one).</summary>
+        /// <summary>The world point under the finger at the given distance from the camera.</summary>
         public Vector3 GetWorldPosition(float distance, Camera camera = null)
         {
             if (camera == null) camera = Camera.main;

@@ -83,6 +83,7 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static bool mouseHeld, mouseDown;
+        private static GameObject mouseTarget;
 
         public static Vector3 mousePosition { get; private set; }
 
@@ -93,7 +94,7 @@ namespace UnityEngine
         /// <summary>Held: the start's key press holds a key for its one frame.</summary>
         public static bool GetKey(KeyCode key) => keysDown.Contains(key);
 
-        /// <summary>The start's device commands: a finger or mouse at a screen point.</summary>
+        /// <summary>The start's device commands: a finger or mouse at a screen point in pixels.</summary>
         public static void SetMouse(Vector3 position, bool? pressed)
         {
             mousePosition = position;
@@ -103,6 +104,20 @@ namespace UnityEngine
 
         /// <summary>The start's device commands: a key pressed for one frame.</summary>
         public static void PressKey(KeyCode key) => keysDown.Add(key);
+
+        /// <summary>
+        /// As Unity before Update: a press over a collider picks its object, which then gets OnMouseDrag
+        /// each frame while the button is held.
+        /// </summary>
+        internal static void SendMouseEvents()
+        {
+            if (mouseDown && Camera.main is Camera camera)
+            {
+                mouseTarget = Physics2D.OverlapPoint(camera.ScreenToWorldPoint(mousePosition))?.gameObject;
+            }
+            if (!mouseHeld) mouseTarget = null;
+            if (mouseTarget != null) EngineLoop.SendToObject(mouseTarget, "OnMouseDrag");
+        }
 
         internal static void EndFrame()
         {
@@ -114,11 +129,15 @@ namespace UnityEngine
         {
             EndFrame();
             mouseHeld = false;
+            mouseTarget = null;
             mousePosition = Vector3.zero;
         }
     }
 
-    /// <summary>A camera; screen points map to world points one to one.</summary>
+    /// <summary>
+    /// An orthographic camera over the field: a screen of pixelWidth × pixelHeight pixels
+    /// (Constant.Screen.StandardScreen) shows 2 × orthographicSize world units high, centred on the camera.
+    /// </summary>
     public class Camera : Behaviour
     {
         public static Camera main
@@ -133,9 +152,27 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+        public float orthographicSize { get; set; } = 5f;
 
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
+        public int pixelWidth { get; set; } = 1080;
+
+        public int pixelHeight { get; set; } = 1920;
+
+        private float PixelsPerUnit => pixelHeight / (2f * orthographicSize);
+
+        /// <summary>A screen point in pixels (z: the distance from the camera) to the world.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (position.x - pixelWidth / 2f) / PixelsPerUnit, c.y + (position.y - pixelHeight / 2f) / PixelsPerUnit, c.z + position.z);
+        }
+
+        /// <summary>A world point to screen pixels; z is its distance from the camera.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((position.x - c.x) * PixelsPerUnit + pixelWidth / 2f, (position.y - c.y) * PixelsPerUnit + pixelHeight / 2f, position.z - c.z);
+        }
     }
 
     public class TextAsset : Object

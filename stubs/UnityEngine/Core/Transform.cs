@@ -168,6 +168,9 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
+        /// <summary>The rect's size, in its parent's units.</summary>
+        public Vector2 sizeDelta { get; set; }
+
         public Vector3 anchoredPosition3D
         {
             get => localPosition;

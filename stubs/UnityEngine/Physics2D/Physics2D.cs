@@ -184,6 +184,10 @@ namespace UnityEngine
             return count;
         }
 
+        /// <summary>The first collider, triggers too, that holds the point.</summary>
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
+            Colliders().FirstOrDefault(c => Accept(c, layerMask) && Penetration(point, 0.0001f, c, out _) > 0f);
+
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new RaycastHit2D[1];

@@ -128,9 +128,12 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
+        /// <summary>The screen point, through the camera (an overlay canvas lies over the main camera's view), in the rect's local space.</summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            localPoint = rect == null ? screenPoint : (Vector2)rect.InverseTransformPoint(screenPoint);
+            if (cam == null) cam = Camera.main;
+            Vector3 world = cam != null ? cam.ScreenToWorldPoint(screenPoint) : (Vector3)screenPoint;
+            localPoint = rect == null ? (Vector2)world : (Vector2)rect.InverseTransformPoint(world);
             return true;
         }
     }

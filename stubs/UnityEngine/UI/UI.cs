@@ -75,8 +75,22 @@ namespace UnityEngine.UI
                 float v = Mathf.Clamp(value, minValue, maxValue);
                 if (v == value_) return;
                 value_ = v;
+                PlaceHandle();
                 onValueChanged.Invoke(v);
             }
+        }
+
+        public float normalizedValue => maxValue > minValue ? (value_ - minValue) / (maxValue - minValue) : 0f;
+
+        /// <summary>Moves along the slider's width (its RectTransform's sizeDelta.x) with the value.</summary>
+        public RectTransform handleRect { get; set; }
+
+        private void PlaceHandle()
+        {
+            if (handleRect == null) return;
+            float width = transform is RectTransform rect ? rect.sizeDelta.x : 0f;
+            Vector3 p = handleRect.localPosition;
+            handleRect.localPosition = new Vector3((normalizedValue - 0.5f) * width, p.y, p.z);
         }
 
         public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
