@@ -150,8 +150,8 @@ namespace Tests
             int pop = Array.FindIndex(screens, s => s.Contains("FxBoardPop(Clone)"));
             Vector2 At(string pattern, string screen)
             {
-                Match m = Regex.Match(screen, pattern + @" \((-?[\d.]+), (-?[\d.]+)\)");
-                return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+                var (x, y) = Player.Points(screen, pattern)[0];
+                return new Vector2(x, y);
             }
             Vector2 from = At(@"FxBoardPop\(Clone\)", screens[pop]), to = At(@"Entity Group - Ball [^\n]*\n\s+\w+\(Clone\)", screens[pop + 1]);
 

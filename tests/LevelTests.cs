@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using App.Scripts.Custom.Common.Data;
@@ -16,10 +15,6 @@ namespace Tests
 
         private static int[] Numbers(string screen, string name) =>
             Regex.Matches(screen, name + @"\d? \([^)]*\) ""(\d+)""").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-
-        private static (float x, float y)[] Points(string screen, string name) =>
-            Regex.Matches(screen, name + @" \((-?[\d.]+), (-?[\d.]+)\)")
-                .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
 
         [Fact]
         public void FollowingTheBallClearsLevel1AndSavesItsStars()
@@ -38,11 +33,11 @@ namespace Tests
             Assert.Equal(new[] { 103, 124, 146 }, Numbers(start, "TextCriteria"));
             // Each brick's health label (the metal one has none) sits on it (the moving one a frame behind), and the star marks stand along the
             // bar in the order of their criteria.
-            var bricks = Points(start, @"Rect\(Clone\)");
-            var labels = Points(start, "TextHealth");
+            var bricks = Player.Points(start, @"Rect\(Clone\)");
+            var labels = Player.Points(start, "TextHealth");
             Assert.Equal(bricks.Length - 1, labels.Length);
             Assert.All(labels, l => Assert.Contains(bricks, b => Math.Abs(b.x - l.x) < 0.1f && Math.Abs(b.y - l.y) < 0.1f));
-            float[] marks = Points(start, @"Star\d").Select(p => p.x).ToArray();
+            float[] marks = Player.Points(start, @"Star\d").Select(p => p.x).ToArray();
             Assert.Equal(3, marks.Distinct().Count());
             Assert.Equal(marks.OrderBy(x => x), marks);
             int score = Numbers(log, "TextScore").Last();

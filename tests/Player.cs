@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -56,6 +58,11 @@ namespace Tests
             log.Append(text);
             return text.ToString();
         }
+
+        /// <summary>The points (x, y) printed after the pattern in a screen, in order.</summary>
+        public static (float x, float y)[] Points(string screen, string pattern) =>
+            Regex.Matches(screen, pattern + @" \((-?[\d.]+), (-?[\d.]+)\)")
+                .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
 
         /// <summary>Keeps the finger on the paddle under the ball until the text turns up or the time runs out.</summary>
         public string FollowBall(string until, float seconds)

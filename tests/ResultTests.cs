@@ -15,6 +15,18 @@ namespace Tests
 
         private static int Number(string screen, string name) => int.Parse(Regex.Match(screen, name + @" \([^)]*\) ""\+?(\d+)").Groups[1].Value);
 
+        /// <summary>
+        /// The reward rule of the shipped config for one clear: 0.01 exp and 0.02 coins a point, 5 exp and 10 coins a
+        /// lucky bonus, 20 exp and 50 coins for the clear, 10 exp and 20 coins a play. The lucky bonuses are read back
+        /// from the exp shown.
+        /// </summary>
+        private static (int exp, int coins) Rule(string result)
+        {
+            int score = Number(result, "TextScore");
+            int lucky = (Number(result, "TextDeltaExp") - (int)(0.01f * score + 30f)) / 5;
+            return ((int)(0.01f * score + 5f * lucky + 20f + 10f), (int)(0.02f * score + 10f * lucky + 50f + 20f));
+        }
+
         /// <summary>Clears level 1 with 90 exp saved, claims with the button; gives the coins gained and the screens.</summary>
         private static (int coins, string result, string home, int level, float exp) ClearAndClaim(string button)
         {
@@ -39,13 +51,10 @@ namespace Tests
 
             Assert.Contains("RibbonClear", once.result);
             Assert.Equal(3, Regex.Matches(once.result, @"\n\s+Star ").Count);
-            // The reward rule of the shipped config: 0.01 exp and 0.02 coins a point, 5 exp and 10 coins a lucky
-            // bonus, 20 exp and 50 coins for the clear, 10 exp and 20 coins a play.
-            int score = Number(once.result, "TextScore");
             int exp = Number(once.result, "TextDeltaExp");
-            int lucky = (exp - (int)(0.01f * score + 30f)) / 5;
-            Assert.Equal(exp, (int)(0.01f * score + 5f * lucky + 20f + 10f));
-            Assert.Equal(once.coins, (int)(0.02f * score + 10f * lucky + 50f + 20f));
+            var rule = Rule(once.result);
+            Assert.Equal(exp, rule.exp);
+            Assert.Equal(once.coins, rule.coins);
             Assert.Equal(2 * once.coins, twice.coins);
             Assert.Equal(2, once.level);
             Assert.Equal(90 + exp - 100, once.exp);
@@ -66,12 +75,10 @@ namespace Tests
             string result = Last(player.Screen());
             player.Quit();
 
-            // The rule of the first test, with this round's one clear and its own lucky bonuses.
-            int score = Number(result, "TextScore");
-            int exp = Number(result, "TextDeltaExp");
-            int lucky = (exp - (int)(0.01f * score + 30f)) / 5;
-            Assert.Equal(exp, (int)(0.01f * score + 5f * lucky + 20f + 10f));
-            Assert.Contains($"\"+{(int)(0.02f * score + 10f * lucky + 50f + 20f)}\"", result);
+            // The rule, with this round's one clear and its own lucky bonuses.
+            var rule = Rule(result);
+            Assert.Equal(Number(result, "TextDeltaExp"), rule.exp);
+            Assert.Contains($"\"+{rule.coins}\"", result);
         }
 
         [Fact]
