@@ -26,6 +26,23 @@ namespace Tests
             Assert.Equal(3, player.Read(() => GameData.Gem));
         }
 
+        /// <summary>The dynamite ball back after a continue, and the lightning board in a second round, each carry one effect.</summary>
+        [Fact]
+        public void ABallOrBoardShownAgainCarriesItsEffectOnce()
+        {
+            player.Saved(() =>
+            {
+                GameData.SelectBallId = 8;
+                GameData.SelectBoardId = 7;
+            });
+            string log = player.Run(MissTheBall + ";wait 2;click ButtonContinueGem;wait 1;screen;click ButtonPause;click ButtonExit;wait 1;" +
+                "click ButtonLevelMode;click UILevelButton(Clone) 1;click Button;wait 2;screen");
+            string[] screens = log.Split("--- screen");
+
+            Assert.Single(Regex.Matches(screens[1], @"FxBallDynamite\(Clone\)"));
+            Assert.Single(Regex.Matches(screens[2], @"BrickLightning\(Clone\)"));
+        }
+
         [Fact]
         public void WithoutTwoGemsTheToastShowsAndThePopupStays()
         {

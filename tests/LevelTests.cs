@@ -48,6 +48,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AFireTappedAsSoonAsTheButtonShowsLaunchesTheBall()
+        {
+            player.Launch();
+            player.Send("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button");
+            for (int frame = 0; frame < 300 && !player.Screen().Contains("UIFireBall"); frame++) player.Send("wait 0.0166");
+            player.Send("click UIFireBall;wait 0.5");
+            string screen = player.Screen();
+            string log = player.Quit();
+
+            Assert.DoesNotContain("Exception", log);
+            Assert.True(Player.Points(screen, @"BallBasic\(Clone\)").Single().y > -2f);
+        }
+
+        [Fact]
         public void ABallMissedByThePaddleOpensTheContinuePopup()
         {
             string log = player.Run(StartLevel1 + ";click UIFireBall;wait 20;screen");

@@ -76,17 +76,12 @@ namespace App.Scripts.Custom.Manager.Ball
         }
         
         /// <summary>
-        /// async void: the UI and timer are set up before the await, so firing can come before the
-        /// ball exists and find startBall null.
+        /// async void: the fire button and its timer are set up after the await, once the ball and
+        /// its guide line exist, so firing always finds them.
         /// </summary>
         private async void ResetBall(BallEnum ballEnum)
         {
             MonoSingleton<GuideDetect>.Instance.Hide();
-            MonoSingleton<UIManager>.Instance.UIFireBall.Show();
-            // The ball fires on its own after 5 s unless the player taps first; both paths call
-            // OnFireBall.
-            MonoSingleton<UIManager>.Instance.UIFireBall.GetComponent<UIFireBallCountDown>().SetTimer(5f, OnFireBall);
-            MonoSingleton<UIManager>.Instance.UIFireBall.onClick.AddListener(OnFireBall);
             
             
             // 初始状态
@@ -119,6 +114,12 @@ namespace App.Scripts.Custom.Manager.Ball
             // Redraws each frame the board moves, so ball, guide line and aim follow the board.
             startBallDisposable = startBall.ObserveEveryValueChanged(_ => boardTrans.position)
                 .Subscribe(p => { DrawGuideLine(p, offsetPosition); });
+
+            MonoSingleton<UIManager>.Instance.UIFireBall.Show();
+            // The ball fires on its own after 5 s unless the player taps first; both paths call
+            // OnFireBall.
+            MonoSingleton<UIManager>.Instance.UIFireBall.GetComponent<UIFireBallCountDown>().SetTimer(5f, OnFireBall);
+            MonoSingleton<UIManager>.Instance.UIFireBall.onClick.AddListener(OnFireBall);
         }
 
         private void      DrawGuideLine(Vector3 p, Vector3 offsetPosition)

@@ -301,6 +301,12 @@ namespace App.Scripts.Custom.Manager.Board
             ClearAllStats();
             LeanTouch.OnFingerDown   -= OnFingerDown;
             LeanTouch.OnFingerUpdate -= OnFingerUpdate;
+            // A pull still held ends with the paddle; the next show builds its own tweens.
+            LeanTouch.OnFingerUp -= OnPop;
+            isPush     = false;
+            BoardState = BoardState.Normal;
+            doPush.Kill();
+            doPop.Kill();
         }
 
         private void OnDestroy()

@@ -19,6 +19,12 @@ namespace App.Scripts.Custom.Manager.Pool
         IDataTable<DRPool> Table;
         Transform LeanPoolParent;
         Dictionary<int, GameObject> PoolMap;
+        /// <summary>
+        /// The lifetime each object was last spawned with; a despawn drops it, so a lifetime left
+        /// from an earlier spawn does not return the object once it is reused.
+        /// </summary>
+        readonly Dictionary<GameObject, int> LifeTimes = new Dictionary<GameObject, int>();
+        int lifeTimeCount;
 
         protected override void OnPreloadComplete()
         {
@@ -188,16 +194,18 @@ namespace App.Scripts.Custom.Manager.Pool
 
         public void Despawn(GameObject go)
         {
+            if (go != null) LifeTimes.Remove(go);
             LeanPool.Despawn(go);
         }
 
         /// <summary>
-        /// Delayed return used by the lifeTime argument.
+        /// Delayed return used by the lifeTime argument; it returns only the spawn it was given with.
         /// </summary>
         IEnumerator<float> Despawn(GameObject go, float time)
         {
+            var lifeTime = LifeTimes[go] = ++lifeTimeCount;
             yield return Timing.WaitForSeconds(time);
-            Despawn(go);
+            if (LifeTimes.TryGetValue(go, out var current) && current == lifeTime) Despawn(go);
         }
 
         /// <summary>
@@ -221,6 +229,7 @@ namespace App.Scripts.Custom.Manager.Pool
         /// </summary>
         public void DespawnAll()
         {
+            LifeTimes.Clear();
             LeanPool.DespawnAll();
         }
     }

@@ -21,7 +21,7 @@ namespace App.Scripts.Custom.Manager.Prop {
         
         /// <summary>
         /// Shared buffer for the overlap query; at most 10 bricks are damaged per hit, any beyond
-        /// that are ignored.
+        /// that are ignored. Each hit copies its bricks out at once.
         /// </summary>
         private Collider2D[] collider2Ds = new Collider2D[10];
 
@@ -79,7 +79,7 @@ namespace App.Scripts.Custom.Manager.Prop {
         /// deals 4.
         /// </summary>
         private IEnumerator<float> NewMethod(int count) {
-            foreach (var e in collider2Ds.Take(count).Select(c => c.GetComponent<BaseBrickEntity>())) {
+            foreach (var e in collider2Ds.Take(count).Select(c => c.GetComponent<BaseBrickEntity>()).ToArray()) {
                 e.TakeDamage(Callbacks.OnTakeDamageData.Acquire((int) GameRoot.Stat.Damage + 1));
                 yield return Timing.WaitForOneFrame;
             }

@@ -51,9 +51,9 @@ namespace App.Scripts.Custom.Manager.Ball.Entity
             if (count > 0)
             {
                 // Null entries are dropped before Take(count) so stale slots from earlier blasts
-                // are not counted.
+                // are not counted; the bricks are copied out before the wait below.
                 var bricks = collider2Ds.Where(_collider => _collider != null).Take(count)
-                    .Select(_collider => _collider.GetComponent<BaseBrickEntity>());
+                    .Select(_collider => _collider.GetComponent<BaseBrickEntity>()).ToArray();
                 yield return float.NegativeInfinity;
                 foreach (var baseBrickEntity in bricks)
                 {
@@ -67,6 +67,18 @@ namespace App.Scripts.Custom.Manager.Ball.Entity
                     yield return float.NegativeInfinity;
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the pooled effect and drops references so a reused callback keeps nothing from
+        /// the last ball.
+        /// </summary>
+        public override void Clear()
+        {
+            GameRoot.Pool.Despawn(dynamiteBrick);
+            dynamiteBrick = null;
+            dynamiteCircle = null;
+            Ball = null;
         }
     }
 

@@ -48,17 +48,15 @@ namespace App.Scripts.Custom.Manager.Ball.Entity
             int damage = 1;
             FxCircle.Play();
             yield return Timing.WaitForSeconds(0.25f);
-            // A random vector inside the unit circle, so its length and direction both vary; the
-            // second beam goes exactly opposite.
-            var rndPosR = (Vector3)Random.insideUnitCircle;
+            // A random direction of length 1; the second beam goes exactly opposite.
+            var rndPosR = (Vector3)Random.insideUnitCircle.normalized;
             var rndPosL = -rndPosR;
             var count = Physics2D.RaycastNonAlloc(position, rndPosR, raycastHit2D1, 50f,
                 Constant.Layer.BrickShift);
             var count2 = Physics2D.RaycastNonAlloc(position, rndPosL, raycastHit2D2, 50f,
                 Constant.Layer.BrickShift);
 
-            // Drawn ends are 20 times the random vector, which can be shorter than the 50-unit hit
-            // range.
+            // Drawn ends are 20 units out, short of the 50-unit hit range but past the field.
             var p1 = position + rndPosR * 20;
             var p2 = position + rndPosL * 20;
 
@@ -83,12 +81,13 @@ namespace App.Scripts.Custom.Manager.Ball.Entity
         }
 
         /// <summary>
-        /// Deals damage in hit order along the ray, one brick per frame.
+        /// Deals damage in hit order along the ray, one brick per frame; the hits are copied out of
+        /// the shared buffer at once, so a later beam cannot change them.
         /// </summary>
         private static IEnumerator<float> ShootLaser(RaycastHit2D[] raycastHit2Ds, int damage, int count)
         {
             var bricks = raycastHit2Ds.Take(count)
-                .Select(_collider => _collider.collider.GetComponent<BaseBrickEntity>());
+                .Select(_collider => _collider.collider.GetComponent<BaseBrickEntity>()).ToArray();
             foreach (var baseBrickEntity in bricks)
             {
                 var data = OnTakeDamageData.Acquire(damage, BrickType.Laser);

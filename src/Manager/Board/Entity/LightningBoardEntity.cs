@@ -66,6 +66,15 @@ namespace App.Scripts.Custom.Manager.Board.Entity
             brick.TakeDamage(data);
         }
 
+        /// <summary>
+        /// Returns the turret to its pool when the callback is removed with its board.
+        /// </summary>
+        public override void Clear()
+        {
+            GameRoot.Pool.Despawn(lightningBrick);
+            lightningBrick = null;
+            fxCircle = null;
+        }
     }
 
     public class LightningBoard : BaseBoardEntity

@@ -91,8 +91,10 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
 					collider2Ds
 						.Take(count)
 						.Where(_collider => _collider != null && _collider.gameObject != selfObject)
-						.Select(_collider => _collider.GetComponent<BaseBrickEntity>());
-				// Each yield spreads the work over frames, one damaged brick per frame.
+						.Select(_collider => _collider.GetComponent<BaseBrickEntity>())
+						.ToArray();
+				// Each yield spreads the work over frames, one damaged brick per frame; the bricks
+				// were copied out of the shared buffer above, so a later blast cannot change them.
 				yield return float.NegativeInfinity;
 				foreach (var brickEntity in bricks)
 				{

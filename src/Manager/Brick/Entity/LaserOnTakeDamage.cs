@@ -100,9 +100,8 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
             {
                 case LaserDirection.Vertical: direction1  = Vector2.up; direction2      = Vector2.down; break;
                 case LaserDirection.Horizontal: direction1 = Vector2.left; direction2   = Vector2.right; break;
-                // insideUnitCircle may return a vector shorter than one; the raycasts still work,
-                // but the drawn beam is shorter than 20 units.
-                case LaserDirection.Random: direction1 = Random.insideUnitCircle; direction2 = -direction1; break;
+                // A random direction of length one, so the drawn beam is 20 units as for the others.
+                case LaserDirection.Random: direction1 = Random.insideUnitCircle.normalized; direction2 = -direction1; break;
             }
 
 
@@ -145,13 +144,15 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
         }
 
         /// <summary>
-        /// Damages one brick per frame, skipping the source brick that the ray starts inside.
+        /// Damages one brick per frame, skipping the source brick that the ray starts inside. The
+        /// hits are copied out of the shared buffer at once, so a later ray cannot change them.
         /// </summary>
         private static IEnumerator<float> ShootLaser(RaycastHit2D[] raycastHit2Ds, BaseBrickEntity selfBrick, int damage, int count)
         {
             IEnumerable<BaseBrickEntity> enumerable = raycastHit2Ds.Take(count)
                 .Select(_collider => _collider.collider.GetComponent<BaseBrickEntity>())
-                .Where(brick => brick != selfBrick);
+                .Where(brick => brick != selfBrick)
+                .ToArray();
 
             foreach (var brickEntity in enumerable)
             {

@@ -36,11 +36,12 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
 
         private IEnumerator<float> Explode(int damage, int count)
         {
-            // The shared buffer is read a frame at a time, so another explosion starting meanwhile
-            // can overwrite the entries not yet reached.
+            // The bricks are copied out of the shared buffer before the first wait, so another
+            // explosion starting meanwhile cannot overwrite the entries not yet reached.
             foreach (BaseBrickEntity entity in collider2Ds
                          .Take(count)
-                         .Select(collider2D => collider2D.GetComponent<BaseBrickEntity>()))
+                         .Select(collider2D => collider2D.GetComponent<BaseBrickEntity>())
+                         .ToArray())
             {
                 var onTakeDamageData = OnTakeDamageData.Acquire(damage);
                 entity.TakeDamage(onTakeDamageData);

@@ -52,9 +52,9 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
         private void StartLaser(Vector3 position, LineRenderer lineRenderer1, LineRenderer lineRenderer2)
         {
             var damage = 1;
-            // insideUnitCircle can be shorter than 1, so the drawn beam below may be shorter than
-            // 20 units; the raycast itself always reaches 50.
-            Vector3 direction1 = Random.insideUnitCircle;
+            // A random direction of length 1, so the drawn beam below is always 20 units long; the
+            // raycast itself reaches 50.
+            Vector3 direction1 = Random.insideUnitCircle.normalized;
             Vector3 direction2 = -direction1;
 
             int raycastHitCount1 = Physics2D.RaycastNonAlloc(position, direction1, raycastHit2D1, 50f, Constant.Layer.BrickShift);

@@ -15,7 +15,8 @@ namespace App.Scripts.Custom.Manager.Prop.Entity
     public class PropBombBallEntity_OnBallHitBrick : OnBallHitBrick
     {
         /// <summary>
-        /// Shared buffer; at most 10 bricks are affected per explosion.
+        /// Shared buffer; at most 10 bricks are affected per explosion. Each explosion copies its
+        /// bricks out at once, so a later query cannot change them.
         /// </summary>
         private Collider2D[] collider2Ds = new Collider2D[10];
 
@@ -34,7 +35,7 @@ namespace App.Scripts.Custom.Manager.Prop.Entity
 
         private IEnumerator<float> Explode(int damage, int count)
         {
-            foreach (var e in collider2Ds.Take(count).Select(collider2D => collider2D.GetComponent<BaseBrickEntity>())) {
+            foreach (var e in collider2Ds.Take(count).Select(collider2D => collider2D.GetComponent<BaseBrickEntity>()).ToArray()) {
                 e.TakeDamage(Callbacks.OnTakeDamageData.Acquire(damage));
                 yield return Timing.WaitForOneFrame;
             }
