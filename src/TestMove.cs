@@ -31,6 +31,7 @@ public class TestMove : MonoBehaviour
     {
         m_Camera = Camera.main;
         CachedTransform = transform;
+        positionY = CachedTransform.position.y;
         Collider2D = CachedTransform.GetComponent<CircleCollider2D>();
         // Both tweens are built once, paused and kept alive with auto-kill off, so Restart can
         // replay them on every press and release.
@@ -49,6 +50,15 @@ public class TestMove : MonoBehaviour
     private void Start()
     {
         LeanTouch.OnFingerDown += LeanTouchOnOnFingerDown;
+    }
+
+    private void OnDestroy()
+    {
+        // The touch events are static, so a destroyed object leaves them.
+        LeanTouch.OnFingerDown -= LeanTouchOnOnFingerDown;
+        LeanTouch.OnFingerUpdate -= LeanTouchOnOnFingerUpdate;
+        LeanTouch.OnFingerUp -= LeanTouchOnOnFingerUp;
+        LeanTouch.OnFingerUp -= OnPop;
     }
 
     private void OnPop(LeanFinger obj)

@@ -79,6 +79,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAnimationPreviewedTwiceThenHiddenOrDeletedWhilePlayingLeavesTheBrickAtItsPlace()
+        {
+            string log = player.Run("wait 0.5;call Slot10 ShowSlot -1;call Slot10 PreviewAnim;wait 0.5;call Slot10 PreviewAnim;wait 0.5;" +
+                "call Slot10 HideSlot;call Slot11 ShowSlot -1;call Slot11 SaveBrickAnim;call Slot11 PreviewAnim;wait 0.5;call Slot11 DeleteBrickAnim;wait 1;screen", "LevelMaker");
+
+            Assert.Contains("Position (-0.90, 3.30)", Slot(log, 10));
+            Assert.Contains("Position (-0.30, 3.30)", Slot(log, 11));
+        }
+
+        [Fact]
         public void AClickSelectsASlotForRotatingAndASecondClickLetsItGo()
         {
             string log = player.Run("wait 0.5;tap -0.3 3.8;key E;call Slot3 get_CurRotation;tap -0.3 3.8;key E;call Slot3 get_CurRotation;" +

@@ -27,7 +27,10 @@ namespace Tests
             return ((int)(0.01f * score + 5f * lucky + 20f + 10f), (int)(0.02f * score + 10f * lucky + 50f + 20f));
         }
 
-        /// <summary>Clears level 1 with 90 exp saved, claims with the button; gives the coins gained and the screens.</summary>
+        /// <summary>
+        /// Clears level 1 (a new best) with 90 exp saved, claims with the button as soon as it shows; gives the coins
+        /// gained and the screens.
+        /// </summary>
         private static (int coins, string result, string home, int level, float exp) ClearAndClaim(string button)
         {
             using var player = new Player();
@@ -35,8 +38,12 @@ namespace Tests
             player.Launch();
             player.Send(StartLevel1);
             player.FollowBall("screen: Result", 120);
-            player.Send("wait 4");
-            string result = player.Screen();
+            string result = "";
+            for (int frame = 0; frame < 600 && !result.Contains(button); frame++)
+            {
+                player.Send("wait 0.0166");
+                result = player.Screen();
+            }
             player.Send($"click {button};wait 2;click ButtonClose");
             string home = player.Screen();
             player.Quit();

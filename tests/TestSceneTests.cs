@@ -10,13 +10,14 @@ namespace Tests
         public void TheTestPaddleFollowsTheFingerIsPushedDownAndPopsBack()
         {
             using var player = new Player();
-            string log = player.Run("down 0 0;move 1 -0.3;wait 0.3;screen;up 1 -0.3;wait 1;screen", "Test");
+            string log = player.Run("down 0 -3;move 1 -3.3;wait 0.3;screen;up 1 -3.3;wait 1;screen", "Test");
 
             var at = Regex.Matches(log, @"TestMove \((-?[\d.]+), (-?[\d.]+)\)");
             Assert.Equal(2, at.Count);
             Assert.True(float.Parse(at[0].Groups[1].Value) > 0.9f);
-            Assert.Equal("-0.20", at[0].Groups[2].Value);
-            Assert.Equal("0.00", at[1].Groups[2].Value);
+            // Pushed 0.2 below its own height, then back to it.
+            Assert.Equal("-3.20", at[0].Groups[2].Value);
+            Assert.Equal("-3.00", at[1].Groups[2].Value);
         }
 
         [Fact]

@@ -13,6 +13,8 @@ namespace Host
             {
                 Scenes.Camera();
                 var move = Build.Root("TestMove");
+                // A paddle near the foot of the screen.
+                move.transform.position = new Vector3(0f, -3f, 0f);
                 move.AddComponent<CircleCollider2D>();
                 move.AddComponent<TestMove>();
                 Build.Root("TestReward").AddComponent<TestReward>();

@@ -191,8 +191,8 @@ namespace App.Scripts.Custom._4_Result
             if (PlayManager.Instance.IsResultSucceed) SetData();
             else SetFailureData();
 
-            // All three buttons start hidden; the Show*Buttons call below re-shows the ones for
-            // this outcome, scaled from zero.
+            // All three buttons start hidden; a failure re-shows Return below, and a win the claim
+            // buttons once ShowResultCo has recorded the rewards, each scaled from zero.
             ButtonClaim.Hide();
             ButtonClaimX2.Hide();
             ButtonReturn.Hide();
@@ -200,9 +200,7 @@ namespace App.Scripts.Custom._4_Result
             GameRoot.Audio.PlayEffect(SoundList.sound_gameover_sfx_default);
             Timing.RunCoroutine(ShowResultCo());
 
-            if (PlayManager.Instance.IsResultSucceed)
-                ShowSuccessButtons();
-            else
+            if (!PlayManager.Instance.IsResultSucceed)
                 ShowFailureButtons();
             SetADs();
         }
@@ -215,7 +213,7 @@ namespace App.Scripts.Custom._4_Result
             ButtonClaim.Show();
             ButtonClaimX2.Show();
             
-            // The one-second delay lets the ribbon and score count play before the buttons grow
+            // The one-second delay lets the rewards and experience bar play before the buttons grow
             // in; the buttons are live as soon as they are shown, even at scale zero.
             ButtonClaim.transform.DOScale(1f, 0.5f).SetDelay(1f).SetEase(Ease.OutCubic);
             ButtonClaimX2.transform.DOScale(1f, 0.5f).SetDelay(1f).SetEase(Ease.OutCubic);
@@ -317,9 +315,11 @@ namespace App.Scripts.Custom._4_Result
                 if (PlayManager.Instance.IsResultSucceed)
                 {
                     // Energy and coin are only recorded here; they reach saved data when a Claim
-                    // button calls ClaimReward. Experience is applied at once by AddExp.
+                    // button calls ClaimReward, shown from now on. Experience is applied at once by
+                    // AddExp.
                     SetRewardEnergy(1);
                     SetRewardCoin(coin);
+                    ShowSuccessButtons();
                     yield return Timing.WaitUntilDone(AddExp(exp));
                 }
             }

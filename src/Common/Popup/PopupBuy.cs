@@ -188,6 +188,8 @@ namespace App.Scripts.Custom.Common.Popup
                     TextCost.text = AppUtility.ChangeThousandsSeparator(propItemData.CostGem);
                     break;
             }
+            // SetGem hides the cost sprite, so it is shown again here.
+            ImageCostType.Show();
 
             string name;
             string info;
@@ -226,6 +228,7 @@ namespace App.Scripts.Custom.Common.Popup
                     ImageCostType.sprite = spriteGem[0];
                     break;
             }
+            ImageCostType.Show();
 
             // One Cost field holds the price in either currency.
             TextCost.text = AppUtility.ChangeThousandsSeparator(ballSkinData.Cost);

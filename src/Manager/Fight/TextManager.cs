@@ -119,8 +119,9 @@ namespace App.Scripts.Custom.Manager.Fight
         {
             // Unsubscribed first so a pooled item reused later does not call this twice.
             uiBaseTextItem.EventOnEnd -= RemoveInstantDamage;
-            // A destroyed target fails the Unity null check, so its list is left as is.
-            if (_transform && InstantDamageList.ContainsKey(_transform))
+            // A reference test, unlike Unity's null check, also passes for a destroyed target, so
+            // the text leaves that target's list too.
+            if (_transform is not null && InstantDamageList.ContainsKey(_transform))
             {
                 InstantDamageList[_transform].Remove(uiBaseTextItem);
             }

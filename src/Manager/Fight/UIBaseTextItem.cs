@@ -35,14 +35,14 @@ namespace App.Scripts.Custom.Manager.Fight
                 Target = Data.TargetTransform;
                 Canvas = Data.Canvas;
                 Camera = Data.Camera;
-                // Added with +=, so the handler is only removed by its own -= when the item ends.
-                EventOnEnd += Data.EventOnEnd;
+                // Set, not added, so a reused item calls only this use's handler when it ends.
+                EventOnEnd = Data.EventOnEnd;
                 
-                // Without a target the text is placed once at the given position and LateUpdate
-                // leaves it there.
+                // Without a target the text is placed once at the given position by
+                // UpdatePosition below, and LateUpdate leaves it there.
                 if (!Target)
                 {
-                    SetScreenPosition(Data.Position);
+                    LastPosition = Data.Position;
                 }
             }
             UpdatePosition();

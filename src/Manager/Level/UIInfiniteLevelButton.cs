@@ -45,10 +45,13 @@ namespace App.Scripts.Custom.Manager.Level
         }
 
         /// <summary>
-        /// Refreshes best score when the list reappears after a run. Requires Init to have run
-        /// first, or DRInfinite is null.
+        /// Refreshes best score when the list reappears after a run. An enable before Init, as
+        /// when the button is instantiated under an open list, waits for Init to fill the texts.
         /// </summary>
-        private void OnEnable() => UpdateText();
+        private void OnEnable()
+        {
+            if (DRInfinite != null) UpdateText();
+        }
 
         private void UpdateText()
         {

@@ -39,8 +39,8 @@ namespace App.Scripts.Custom.Manager.Localization
         protected override void Start()
         {
             base.Start();
-            // Any successful web request reaches Handler, not only the one started by LoadURL, so
-            // every success response is parsed as CSV.
+            // Every successful web request reaches Handler, which parses as CSV only the ones
+            // started by LoadURL.
             GameRoot.Event.Subscribe(WebRequestSuccessEventArgs.EventId, Handler);
         }
 
@@ -98,7 +98,7 @@ namespace App.Scripts.Custom.Manager.Localization
 
         public void LoadURL()
         {
-            GameRoot.WebRequest.AddWebRequest(URL);
+            GameRoot.WebRequest.AddWebRequest(URL, this);
         }
 
         //通过替换字符串验证是否某个key为空 针对有前缀的key
@@ -111,7 +111,7 @@ namespace App.Scripts.Custom.Manager.Localization
 
         private void Handler(object sender, GameEventArgs e)
         {
-            if (e is WebRequestSuccessEventArgs ne)
+            if (e is WebRequestSuccessEventArgs ne && ReferenceEquals(ne.UserData, this))
             {
                 //CSV格式
                 byte[] bytes = ne.GetWebResponseBytes();

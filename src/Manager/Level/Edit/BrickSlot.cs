@@ -145,16 +145,18 @@ namespace App.Scripts.Custom.Manager.Level.Edit
 
         private void OnEndEditHp(string text)
         {
-            // Convert.ToInt32 throws on non-numeric text.
-            int hp = Convert.ToInt32(text);
+            // Text that is not a number keeps the current HP, which SetHp writes back to the field.
+            if (!int.TryParse(text, out int hp)) hp = BrickConfig.Hp;
             SetHp(hp);
         }
 
         private void OnEndEditExtraData(string text)
         {
-            // Values above 255 wrap when cast to byte, e.g. 300 becomes 44.
-            int extraData = Convert.ToInt32(text);
-            SetExtraData((byte)extraData);
+            // Text that is not a number keeps the current value; others are held to 0..255, and
+            // the field shows what is stored.
+            if (!int.TryParse(text, out int extraData)) extraData = BrickConfig.ExtraData;
+            SetExtraData((byte)Mathf.Clamp(extraData, 0, 255));
+            InputFieldExtraData.text = BrickConfig.ExtraData.ToString();
         }
 
         private void SetExtraData(byte extraData)
@@ -296,10 +298,10 @@ namespace App.Scripts.Custom.Manager.Level.Edit
             BrickConfig.Rotation = Quaternion.identity;
             BrickConfig.Scale = Vector3.one;
             ResetTrans();
-            if (BrickConfig.IsAnim)
+            if (BrickConfig.IsAnim || tween != null)
             {
-                // The animation is cleared before KillAnim but KillAnim still sees IsAnim true, so
-                // the transform is reset.
+                // The animation, saved or only previewed, is cleared before KillAnim, which still
+                // sees it and resets the transform.
                 BrickAnim = default;
                 KillAnim();
                 tween = null;
@@ -347,8 +349,8 @@ namespace App.Scripts.Custom.Manager.Level.Edit
 
         public void KillAnim()
         {
-            // Without a saved animation the transform is left as it is.
-            if (!BrickConfig.IsAnim) return;
+            // Without a saved or previewed animation the transform is left as it is.
+            if (!BrickConfig.IsAnim && tween == null) return;
             tween?.Kill(false);
             ResetTrans();
         }
@@ -364,6 +366,7 @@ namespace App.Scripts.Custom.Manager.Level.Edit
 
         public void DeleteBrickAnim()
         {
+            KillAnim();
             BrickAnim = default;
             BrickConfig.IsAnim = false;
             MonoSingleton<LevelMaker>.Instance.DeleteBrickAnim(BrickConfig.Index);
