@@ -52,7 +52,7 @@ namespace Tests
         {
             player.Launch();
             player.Send("wait 1;click ButtonLevelMode;click UILevelButton(Clone) 1;click Button");
-            for (int frame = 0; frame < 300 && !player.Screen().Contains("UIFireBall"); frame++) player.Send("wait 0.0166");
+            player.Until("UIFireBall");
             player.Send("click UIFireBall;wait 0.5");
             string screen = player.Screen();
             string log = player.Quit();

@@ -64,6 +64,18 @@ namespace Tests
             Regex.Matches(screen, pattern + @" \((-?[\d.]+), (-?[\d.]+)\)")
                 .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
 
+        /// <summary>Runs frame by frame until the screen shows the text, ten seconds at most; gives that screen.</summary>
+        public string Until(string text)
+        {
+            string screen = "";
+            for (int frame = 0; frame < 600 && !screen.Contains(text); frame++)
+            {
+                Send("wait 0.0166");
+                screen = Screen();
+            }
+            return screen;
+        }
+
         /// <summary>Keeps the finger on the paddle under the ball until the text turns up or the time runs out.</summary>
         public string FollowBall(string until, float seconds)
         {

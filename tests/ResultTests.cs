@@ -38,12 +38,7 @@ namespace Tests
             player.Launch();
             player.Send(StartLevel1);
             player.FollowBall("screen: Result", 120);
-            string result = "";
-            for (int frame = 0; frame < 600 && !result.Contains(button); frame++)
-            {
-                player.Send("wait 0.0166");
-                result = player.Screen();
-            }
+            string result = player.Until(button);
             player.Send($"click {button};wait 2;click ButtonClose");
             string home = player.Screen();
             player.Quit();
