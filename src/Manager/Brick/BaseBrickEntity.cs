@@ -297,9 +297,9 @@ namespace App.Scripts.Custom.Manager.Brick
                 // Critical hits do double damage, rounded, e.g. damage 2.6 becomes 5.
                 value = Mathf.RoundToInt(ball.Damage * 2);
 
-                var data1 = BaseReference<OnTakeDamageData>.Acquire();
-                data1.Damage = value;
-                TakeDamage(data1, ball);
+                var takeDamageData = BaseReference<OnTakeDamageData>.Acquire();
+                takeDamageData.Damage = value;
+                TakeDamage(takeDamageData, ball);
 
                 ACallbacks.OnBallCritical(this, ball);
                 GameRoot.Pool.Spawn(PoolId.FxCritical, ball.Position, 1f);
