@@ -45,13 +45,13 @@ namespace App.Scripts.Custom.Manager.Board.Entity
             // 计算伤害
             var damage = 1;
             
-            NewMethod(damage);
+            FireLightning(damage);
         }
 
         /// <summary>
         /// Does nothing when no brick remains; the bolt effect is pooled and despawns after 1.5 s.
         /// </summary>
-        private static void NewMethod(int damage)
+        private static void FireLightning(int damage)
         {
             var brick = GameRoot.Brick.GetRandomBrick();
             if (brick == null) return;
