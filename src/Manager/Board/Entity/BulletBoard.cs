@@ -14,11 +14,11 @@ namespace App.Scripts.Custom.Manager.Board.Entity
     {
         public override void Call(BaseBallEntity ball)
         {
-            var entityY = BoardComponent.CurBoard.CachedTransform.position;
-            entityY.y += 0.3f;
-            GameRoot.Pool.Spawn(PoolId.MachineGunMuzzle, entityY, 0.5f);
+            var position = BoardComponent.CurBoard.CachedTransform.position;
+            position.y += 0.3f;
+            GameRoot.Pool.Spawn(PoolId.MachineGunMuzzle, position, 0.5f);
 
-            var bullet= GameRoot.Pool.Spawn(PoolId.MachineGunBullet, entityY).GetComponent<MachineGunBullet>();
+            var bullet= GameRoot.Pool.Spawn(PoolId.MachineGunBullet, position).GetComponent<MachineGunBullet>();
             bullet.Direction = Vector2.up;
             bullet.HitId     = PoolId.MachineGunHit;
             bullet.HitRotation = Quaternion.identity;
