@@ -228,9 +228,9 @@ namespace App.Scripts.Custom.Manager.Board
                 x      = rightX - halfWidth;
             }
 
-            var localPosition = CachedTransform.position;
-            localPosition.x              = x;
-            CachedTransform.position     = localPosition;
+            var position = CachedTransform.position;
+            position.x                   = x;
+            CachedTransform.position     = position;
         }
 
         private void ScaleX(float value)
