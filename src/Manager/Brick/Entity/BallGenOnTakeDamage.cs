@@ -53,7 +53,7 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
 								  BaseBallEntity          ball,
 								  OnTakeDamageData        data)
 		{
-			Timing.RunCoroutine(CachedEnumerator(brick));
+			Timing.RunCoroutine(CoNewBall(brick));
 		}
 		
 
@@ -61,7 +61,7 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
 		/// The short delay lets a level clear triggered by this same hit register, so no ball
 		/// spawns after all bricks are gone.
 		/// </summary>
-		IEnumerator<float> CachedEnumerator(BaseBrickEntity brick)
+		IEnumerator<float> CoNewBall(BaseBrickEntity brick)
 		{
 			yield return Timing.WaitForSeconds(0.1f);
 			if (MonoSingleton<GameManager>.Instance.IsAllClear) yield break;
