@@ -75,8 +75,8 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
 		private static async void NewBall(Vector3 position)
 		{
 			var rotated = Quaternion.Euler(0, 0, Random.GetRandom(0, 360))
-			* (Vector3)Vector2.up;
-			var direction = ((Vector3)rotated).ToVector2();
+			* Vector2.up;
+			var direction = rotated.ToVector2();
 			var ball
 				= await GameRoot.Ball.AwaitShowBall(
 					(BallEnum)GameData.SelectBallId,
