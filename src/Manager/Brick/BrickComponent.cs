@@ -273,15 +273,15 @@ namespace App.Scripts.Custom.Manager.Brick
 		/// </summary>
 		public Sprite GetBrickSprite(int current)
 		{
-			var t     = MaxHpInThisTime > 1 ? (float) (current - 1) / (float) (MaxHpInThisTime - 1) : 0f;
-			var index = (int) Mathf.Lerp(0, (float) (BrickSprites.Length - 1), t);
+			var t     = MaxHpInThisTime > 1 ? (float) (current - 1) / (MaxHpInThisTime - 1) : 0f;
+			var index = (int) Mathf.Lerp(0, BrickSprites.Length - 1, t);
 			return BrickSprites[index];
 		}
 
 		public Color GetBrickSprite2(int current)
 		{
-			float t     = MaxHpInThisTime > 1 ? (float) (current     - 1) / (float) (MaxHpInThisTime - 1) : 0f;
-			int   index = (int) Mathf.Lerp(0, (float) (BrickColors.Length - 1), t);
+			float t     = MaxHpInThisTime > 1 ? (float) (current     - 1) / (MaxHpInThisTime - 1) : 0f;
+			int   index = (int) Mathf.Lerp(0, BrickColors.Length - 1, t);
 			return BrickColors[index];
 		}
 
