@@ -31,7 +31,7 @@ namespace App.Scripts.Custom.Manager.Brick.Entity
             {
                 //跟随砖块
                 isFollowParent = true;
-                return;;
+                return;
             }
             isFollowParent = false;
         }
