@@ -222,8 +222,7 @@ namespace App.Scripts.Custom.Manager.Brick
 		public void CheckAllClear()
 		{
 			if (BrickList.Count > 0) return;
-			var mode = GameManager.Mode;
-			switch (mode)
+			switch (GameManager.Mode)
 			{
 				case GameMode.LevelMode:
 					Timing.RunCoroutine(OnLevelModeAllClear());
