@@ -59,7 +59,7 @@ namespace App.Scripts.Custom.Manager.Prop {
                 var count = Physics2D.OverlapCircleNonAlloc(other.GetComponent<BaseBrickEntity>().Position, Radius, collider2Ds,
                     Constant.Layer.BrickShift);
                 if (count > 0)
-                    Timing.RunCoroutine(NewMethod(count));
+                    Timing.RunCoroutine(Explode(count));
                 GameRoot.Pool.Despawn(gameObject);
             }
             else if (other.gameObject.layer.IsObstacle() && !isDespawned) {
@@ -78,7 +78,7 @@ namespace App.Scripts.Custom.Manager.Prop {
         /// Hits one brick per frame, each taking the current damage stat plus one, e.g. a stat of 3
         /// deals 4.
         /// </summary>
-        private IEnumerator<float> NewMethod(int count) {
+        private IEnumerator<float> Explode(int count) {
             foreach (var e in collider2Ds.Take(count).Select(c => c.GetComponent<BaseBrickEntity>()).ToArray()) {
                 e.TakeDamage(Callbacks.OnTakeDamageData.Acquire((int) GameRoot.Stat.Damage + 1));
                 yield return Timing.WaitForOneFrame;
