@@ -56,11 +56,11 @@ namespace App.Scripts.Custom.Manager.Equip.Merged
 
         private void CloseTo(BaseBallEntity ball)
         {
-            Vector3 ballTion = Brick.Position - ball.Position;
+            Vector3 dir = Brick.Position - ball.Position;
 
-            Vector3 ballTion2 = ballTion.normalized;
+            Vector3 dirN = dir.normalized;
             // Turns 15% of the way to the brick each call, so the ball curves instead of snapping.
-            ball.ChangeVelocityDir(Vector2.Lerp(ball.Rigidbody2D.velocity.normalized, ballTion2, 0.15f));
+            ball.ChangeVelocityDir(Vector2.Lerp(ball.Rigidbody2D.velocity.normalized, dirN, 0.15f));
         }
 
         public override void Clear()
