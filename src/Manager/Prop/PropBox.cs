@@ -18,14 +18,14 @@ namespace App.Scripts.Custom.Manager.Prop {
             var propType = prop.PropEnum;
             // A duplicate pickup is released and only extends the existing timer and countdown;
             // its ability is never added a second time.
-            if (PropMap.TryGetValue(propType, out var pp))
+            if (PropMap.TryGetValue(propType, out var activeProp))
             {
                 prop.Release();
                 var timer = PropTimerMap[propType];
-                var duration = pp.Data.GetDuration();
+                var duration = activeProp.Data.GetDuration();
                 timer.AddDuration(duration);
-                pp.RefreshAbility();
-                MonoSingleton<UIManager>.Instance.StackPropCountDown(pp, duration);
+                activeProp.RefreshAbility();
+                MonoSingleton<UIManager>.Instance.StackPropCountDown(activeProp, duration);
             }
             else {
                 // First pickup of this type: the entity is hidden but kept alive, because it owns
