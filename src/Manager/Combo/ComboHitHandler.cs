@@ -22,12 +22,11 @@ namespace App.Scripts.Custom.Manager.Combo
             // record and show it.
             if (GameManager.Mode == GameMode.LevelMode)
             {
-                var c = combo;
                 // Keeps the highest hit streak of the round.
                 MonoSingleton<PlayManager>.Instance.CountHighestCombo = Mathf.Max(MonoSingleton<PlayManager>.Instance.CountHighestCombo, combo);
 
                 MonoSingleton<UIManager>.Instance.UIComboHit.SetComboCount(combo);
-                MonoSingleton<GameManager>.Instance.AddScore(c);
+                MonoSingleton<GameManager>.Instance.AddScore(combo);
             }
             else
             {
