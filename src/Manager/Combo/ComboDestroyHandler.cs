@@ -36,8 +36,7 @@ namespace App.Scripts.Custom.Manager.Combo
                 // lucky bonus again.
                 combo = combo > LuckyBonusComboCount ? LuckyBonusComboCount : combo;
 
-                var m = GameManager.Mode;
-                if (m == GameMode.LevelMode)
+                if (GameManager.Mode == GameMode.LevelMode)
                 {
                     // Level mode pays ten points per streak step, e.g. a streak of 4 adds 40 and a
                     // capped streak adds 100.
@@ -62,12 +61,10 @@ namespace App.Scripts.Custom.Manager.Combo
                 {
                     // Infinite mode adds the raw streak value, e.g. a streak of 4 adds 4 and a
                     // capped streak adds 10 plus the 20 bonus.
-                    var c = combo;
-
                     MonoSingleton<TextManager>.Instance.ShowComboText(PoolId.UIComboScore, combo, false,
                         MonoSingleton<UIManager>.Instance.UIComboParent);
 
-                    MonoSingleton<GameManager>.Instance.AddScore(c);
+                    MonoSingleton<GameManager>.Instance.AddScore(combo);
 
                     if (combo == LuckyBonusComboCount)
                     {
