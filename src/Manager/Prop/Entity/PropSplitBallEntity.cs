@@ -18,7 +18,7 @@ namespace App.Scripts.Custom.Manager.Prop.Entity
             {
                 // The position is captured once, so every split ball starts where its parent was
                 // at this moment.
-                var position = (Vector3)ball.Position;
+                var position = ball.Position;
                 // Data.GetValue() is truncated, so a value of 2.7 spawns two extra balls per
                 // existing ball.
                 for (int i = 0; i < (int)Data.GetValue(); i++)
