@@ -196,16 +196,16 @@ namespace App.Scripts.Custom._1_Home
 
         public void ClickInfo()
         {
-            var popupBuy = MonoSingleton<HomeManager>.Instance.PopupBallStat;
+            var popupBallStat = MonoSingleton<HomeManager>.Instance.PopupBallStat;
             
-            popupBuy.ShowBallStat(BallSkinData);
+            popupBallStat.ShowBallStat(BallSkinData);
             
             if (BallSkinData.IsUnlock)
             {
                 // The stat popup is shared by all items, so old listeners are removed; otherwise
                 // another item's equip action would run as well.
-                popupBuy.ButtonSelect.onClick.RemoveAllListeners();
-                popupBuy.ButtonSelect.onClick.AddListener(() =>
+                popupBallStat.ButtonSelect.onClick.RemoveAllListeners();
+                popupBallStat.ButtonSelect.onClick.AddListener(() =>
                 {
                     Select();
 
@@ -220,14 +220,14 @@ namespace App.Scripts.Custom._1_Home
 
                     GameRoot.Audio.PlayEffect(SoundList.sound_skin_btn_equip);
                     
-                    popupBuy.Close();
+                    popupBallStat.Close();
                 });
-                popupBuy.ButtonSelect.Show();
+                popupBallStat.ButtonSelect.Show();
             }
             else
             {
-                popupBuy.ButtonSelect.onClick.RemoveAllListeners();
-                popupBuy.ButtonSelect.Hide();
+                popupBallStat.ButtonSelect.onClick.RemoveAllListeners();
+                popupBallStat.ButtonSelect.Hide();
             }
         }
         
