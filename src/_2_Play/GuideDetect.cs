@@ -121,11 +121,11 @@ namespace App.Scripts.Custom._2_Play
 
             // Uses the ball's data direction, not its velocity, as the aim direction while the
             // ball stays in the trigger.
-            var startPosition = ball.Data.Direction;
+            var direction = ball.Data.Direction;
 
             var guideLine = BallGuideMap[ball];
             guideLine.StartPosition = ball.Position;
-            guideLine.InDirection = startPosition;
+            guideLine.InDirection = direction;
             guideLine.Radius = ball.Radius;
 
             if (ball.Data.IsFreeze)
