@@ -415,7 +415,6 @@ namespace App.Scripts.Custom._4_Result
                 // zero at the new level.
                 int levelUpExp = (int)GameData.GetMaxExp(GameData.PlayerLevel - 1);
                 int preExp = levelUpExp + (int)GameData.PlayerExp - exp;
-                int exp2 = levelUpExp;
                 int preExp2 = 0;
                 int nextExp2 = (int)GameData.PlayerExp;
                 playerExp = 0;
@@ -425,7 +424,7 @@ namespace App.Scripts.Custom._4_Result
                 float r = (exp - GameData.PlayerExp) / exp;
                 float duration2 = GameData.PlayerExp / exp;
 
-                DOTween.To(() => preExp, x => playerExp = x, exp2, r)
+                DOTween.To(() => preExp, x => playerExp = x, levelUpExp, r)
                     .SetEase(Ease.OutCubic)
                     .OnComplete(() =>
                     {
