@@ -23,7 +23,7 @@ namespace App.Scripts.Custom._2_Play
         
         private void Awake()
         {
-            CachedTransform = base.transform;
+            CachedTransform = transform;
         }
 
         private void OnTriggerStay2D(Collider2D other)
