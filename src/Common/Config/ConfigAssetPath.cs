@@ -2,7 +2,6 @@ namespace App.Scripts.Custom.Common.Config
 {
     /// <summary>
     /// Asset path of the config file that GameRoot.Config reads.
-    /// Also named by `using` lines (BaseBrickEntity, UIComboHit).
     /// </summary>
     public static class ConfigAssetPath
     {

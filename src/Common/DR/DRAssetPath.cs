@@ -2,7 +2,6 @@ namespace App.Scripts.Custom.Common.DR
 {
     /// <summary>
     /// Asset path of a data table: DRBall reads Assets/App/Data/DataTables/Ball.txt.
-    /// Also named by a `using` line (PanelBallSkin).
     /// </summary>
     public static class DRAssetPath
     {

@@ -1,5 +1,5 @@
 namespace App.Scripts.Custom.Common.Notification
 {
-    // Named by `using` lines (BaseBallEntity); nothing in src raises it yet.
+    // A handler of a notification, given its message.
     public delegate void OnNotification(string message);
 }
