@@ -12,9 +12,9 @@ namespace App.Scripts.Custom.Manager.Mobile
         public Action action;
         public static AdvertisementEvent Acquire(Action _action)
         {
-            var _rewardED = Acquire();
-            _rewardED.action = _action;
-            return _rewardED;
+            var advertisementEvent = Acquire();
+            advertisementEvent.action = _action;
+            return advertisementEvent;
         }
 
         public override void Clear()
