@@ -1,6 +1,6 @@
 namespace App.Scripts.Custom.Manager.Loading
 {
-    // Named by `using` lines (LevelComponent); nothing in src reads it yet.
+    // Named by `using` lines (LevelComponent); nothing in src reads it.
     public enum LoadingState
     {
         None,

@@ -1,6 +1,6 @@
 namespace App.Scripts.Custom.Manager.Game.Event
 {
-    // Named by `using` lines (PanelBallSkin); nothing in src reads it yet.
+    // Named by `using` lines (PanelBallSkin); nothing in src reads it.
     public enum GameEventType
     {
         None,
