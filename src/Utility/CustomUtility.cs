@@ -1,6 +1,6 @@
 namespace App.scripts.Custom.Utility
 {
-    // Named by using lines only: no type of this namespace is used yet.
+    // Named by using lines only: no type of this namespace is used.
     public static class CustomUtility
     {
     }

@@ -1,6 +1,6 @@
 namespace App.Scripts.Network.Common
 {
-    // Named by using lines only: no type of this namespace is used yet.
+    // Named by using lines only: no type of this namespace is used.
     public static class NetworkCommon
     {
     }
